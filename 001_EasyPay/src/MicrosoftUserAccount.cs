@@ -18,6 +18,7 @@ using System.Windows;
 using Windows.Data.Json;
 using Windows.Services.Store;
 using Windows.System;
+using WinRT;
 
 namespace EasyPay
 {
@@ -143,7 +144,7 @@ namespace EasyPay
         async Task<bool> GetUserLogin()
         {
             CurrentLoginStatus = LoginStatus.Loading;
-            var users = (await User.FindAllAsync()).ToArray();
+            var users = (await Windows.System.User.FindAllAsync()).ToArray();
             // Takes the first user that is both a local user and locally authenticated; with none,
             // status becomes Fail and nothing else changes.
             var userLogin = users.Where(p => p.AuthenticationStatus == UserAuthenticationStatus.LocallyAuthenticated && p.Type == UserType.LocalUser).FirstOrDefault();
@@ -197,9 +198,9 @@ namespace EasyPay
 
         void AssociationWindow()
         {
-            // Casts the runtime object to the COM window-initialization interface and passes the
-            // process's main window handle as the owner.
-            var initializeWithWindow = (IInitializeWithWindow)(object)microsoftStoreContext;
+            // Queries the runtime object for the COM window-initialization interface (a plain cast
+            // throws on .NET's projections) and passes the process's main window handle as the owner.
+            var initializeWithWindow = microsoftStoreContext.As<IInitializeWithWindow>();
             var hwnd = Process.GetCurrentProcess().MainWindowHandle;
             initializeWithWindow.Initialize(hwnd);
         }
@@ -210,7 +211,7 @@ namespace EasyPay
         }
 
         /// <summary>
-        /// Carries the interface GUID the cast above queries for, so it must stay unchanged.
+        /// Carries the interface GUID the query above asks for, so it must stay unchanged.
         /// </summary>
         [ComImport]
         [Guid("3E68D4BD-7135-4D10-8018-9FB6D9F33FA1")]
