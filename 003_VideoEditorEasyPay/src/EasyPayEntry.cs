@@ -58,6 +58,8 @@ namespace VideoEditor.EasyPay
             {
                 Console.WriteLine(compositionException.ToString());
             }
+            // The default account signs in at start; not awaited, so the constructor returns at once.
+            UserAccountHelper.DefaultAccount.DefaultUserLoginAsync();
         }
 
         public void AwakePaymentWindow()
@@ -84,6 +86,8 @@ namespace VideoEditor.EasyPay
 
             _UserLoginInfoWindow.DataContext = _UserLoginInfoViewModel;
 
+            _ = _UserLoginInfoViewModel.GetUserInfo();
+
             _UserLoginInfoWindow.ShowDialog();
         }
 
@@ -96,6 +100,8 @@ namespace VideoEditor.EasyPay
             // Binds to the same UserLoginInfoViewModel as the user window, so both dialogs show
             // the same UserInfo.
             _VIPDurationWindow.DataContext = _UserLoginInfoViewModel;
+
+            _ = _UserLoginInfoViewModel.GetUserInfo();
 
             _VIPDurationWindow.ShowDialog();
         }

@@ -6,8 +6,7 @@ using System.ComponentModel.Composition;
 
 namespace VideoEditor.EasyPay.Config
 {
-    [Export]
-    public class PaymentConfig
+    public partial class PaymentConfig
     {
         public bool IsNetpowerService = Environment.OSVersion.Version.Major < 7;
     }

@@ -6,7 +6,7 @@ using System.ComponentModel.Composition;
 namespace VideoEditor.EasyPay.Config
 {
     [Export]
-    public class PaymentConfig
+    public partial class PaymentConfig
     {
         /// <summary>
         /// 是否启用网由支付

@@ -19,6 +19,7 @@ using VideoEditor.EasyPay.View;
 using Windows.Foundation;
 using Windows.Services.Store;
 using Windows.System;
+using WinRT;
 
 namespace VideoEditor.EasyPay.Hepler.Microsoft
 {
@@ -57,9 +58,9 @@ namespace VideoEditor.EasyPay.Hepler.Microsoft
             }
             // next, retrieve the Store context for the user
             _StoreContext = StoreContext.GetForUser(CurrentUser);
-            // The StoreContext is cast to the COM interface so Store dialogs get the app's main
+            // The StoreContext is queried for the COM interface so Store dialogs get the app's main
             // window as owner, since a desktop process has no core window for them to attach to.
-            IInitializeWithWindow _iInitializeWithWindow = (IInitializeWithWindow)_StoreContext;
+            IInitializeWithWindow _iInitializeWithWindow = _StoreContext.As<IInitializeWithWindow>();
             _iInitializeWithWindow.Initialize(Process.GetCurrentProcess().MainWindowHandle);
 
         }
@@ -147,7 +148,7 @@ namespace VideoEditor.EasyPay.Hepler.Microsoft
         {
             // Premium users are not offered another purchase; the call returns without a dialog.
             if (IsVIP) { return;}
-            IInitializeWithWindow _iInitializeWithWindow = (IInitializeWithWindow)_StoreContext;
+            IInitializeWithWindow _iInitializeWithWindow = _StoreContext.As<IInitializeWithWindow>();
             // Binds the current main window as owner of the purchase dialog before each request.
             _iInitializeWithWindow.Initialize(Process.GetCurrentProcess().MainWindowHandle);
             // A missing product or store object ends the call quietly, without a dialog.
