@@ -16,14 +16,7 @@ using NetPower.AnalysisReport;
 using NetPower.Common.Enums;
 using Newtonsoft.Json;
 using System.Timers;
-using VideoEditor.Common.Utils;
-using VideoEditor.Msg.AnalyticsMsg;
 using VideoEditor.ViewModel;
-using VideoEditor.ViewModel.Controls;
-using VideoEditor.ViewModel.Windows;
-using VideoEditor.ViewModel.Windows.ClipSetting;
-using VideoEditor.ViewModel.Windows.DraftBoxForCapCut;
-using static VideoEditor.Common.Utils.Utils;
 using FFmpeg.AutoGen;
 using FFMpegCore;
 using Unosquare.FFME;
@@ -31,7 +24,6 @@ using VideoEditor.Properties;
 using System.Reflection;
 using CommonServiceLocator;
 using NetPower.Common;
-using NetPower.AnalysisReport.Common.Entities;
 
 namespace VideoEditor;
 
@@ -155,9 +147,9 @@ Convert.ToInt64(FirstInstallTime), UPdateTime,false);
         Current.MainWindow = new MainWindow();
         Current.MainWindow.Show();
         // FFMpegCore looks for the ffmpeg binaries in the bundled "Dll" folder.
-        FFMpegOptions.Configure(new FFMpegOptions()
+        GlobalFFOptions.Configure(new FFOptions()
         {
-            RootDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Dll"),
+            BinaryFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Dll"),
         });
         Library.FFmpegDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Dll");
         Library.FFmpegLoadModeFlags = FFmpegLoadMode.FullFeatures;

@@ -814,11 +814,11 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OkCancel); }));
+                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OK); }));
                         return;
                     }
                 }
-                WindowsMediaPlayer mediaPlayer = (WindowsMediaPlayer)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("6BF52A52-394A-11D3-B153-00C04F79FAA6")));
+                WindowsMediaPlayer mediaPlayer = new WindowsMediaPlayer();
 
                 if(!App.Locator.Main.IsVIP)
                 foreach (var item in FileFullNames)
@@ -827,7 +827,7 @@ namespace VideoEditor.ViewModel
                     {
                         mediaPlayer.close();
                         bool isGotoVip = false;
-                        Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesNo).Value; }));
+                        Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; }));
                         if(isGotoVip)
                         {
                             App.Locator.Main.VIPMethod();
@@ -922,11 +922,11 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OkCancel); }));
+                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OK); }));
                         return;
                     }
                 }
-                WindowsMediaPlayer mediaPlayer = (WindowsMediaPlayer)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("6BF52A52-394A-11D3-B153-00C04F79FAA6")));
+                WindowsMediaPlayer mediaPlayer = new WindowsMediaPlayer();
 
                 if (!App.Locator.Main.IsVIP)
                     foreach (var item in FileFullNames)
@@ -935,7 +935,7 @@ namespace VideoEditor.ViewModel
                         {
                             mediaPlayer.close();
                             bool isGotoVip = false;
-                            Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesNo).Value; }));
+                            Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; }));
                             if (isGotoVip)
                             {
                                 App.Locator.Main.VIPMethod();
@@ -1032,11 +1032,11 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OkCancel); }));
+                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OK); }));
                         return;
                     }
                 }
-                WindowsMediaPlayer mediaPlayer = (WindowsMediaPlayer)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("6BF52A52-394A-11D3-B153-00C04F79FAA6")));
+                WindowsMediaPlayer mediaPlayer = new WindowsMediaPlayer();
 
                 if (!App.Locator.Main.IsVIP)
                     foreach (var item in FileFullNames)
@@ -1045,7 +1045,7 @@ namespace VideoEditor.ViewModel
                         {
                             mediaPlayer.close();
                             bool isGotoVip = false;
-                            Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesNo).Value; }));
+                            Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; }));
                             if (isGotoVip)
                             {
                                 App.Locator.Main.VIPMethod();
@@ -1345,7 +1345,7 @@ namespace VideoEditor.ViewModel
                     }
                     else
                     {
-                        MessageBoxWindow.ShowDialog("VideoPointerIllegal", Application.Current.MainWindow, MsgBoxType.OkCancel);
+                        MessageBoxWindow.ShowDialog("VideoPointerIllegal", Application.Current.MainWindow, MsgBoxType.OK);
                         return;
                     }
                 }
@@ -1392,7 +1392,7 @@ namespace VideoEditor.ViewModel
         {
             if(StartTimeSpan > endTimeSpan)
             {
-                MessageBoxWindow.ShowDialog("EndTimeBeforeStartTime", Application.Current.MainWindow, MsgBoxType.OkCancel);
+                MessageBoxWindow.ShowDialog("EndTimeBeforeStartTime", Application.Current.MainWindow, MsgBoxType.OK);
             }
             if (value == "Add")
             {

@@ -405,7 +405,7 @@ namespace VideoEditor.ViewModel
                 App.Locator.Main.Waiting = true;
                 _ = Task.Run(async () =>
                   {
-                      if (await FFMpeg.Join(OutputPath, JoinProgress, JoinList.Select(File => FFProbe.Analyse(String.IsNullOrEmpty(File.TransCodingPath)?File.FullPath:File.TransCodingPath, Int32.MaxValue)).ToArray()))
+                      if (FFMpeg.Join(OutputPath, JoinList.Select(File => String.IsNullOrEmpty(File.TransCodingPath)?File.FullPath:File.TransCodingPath).ToArray()))
                       {
                           ProVisibility = Visibility.Collapsed;
                           JoinOKVisibility = Visibility.Visible;
@@ -478,14 +478,14 @@ namespace VideoEditor.ViewModel
                         JoinProgress(15);
                         if (ComplexSubtitle != null && ComplexSubtitle.Count > 0)
                     {
-                        await FFMpeg.Join(TempFolder + "\\WMTemp\\" + assName + ".mp4", null, TemporaryComplexVideo.Select(x => x.FileAnalysis).ToArray());
-                        analysis = FFProbe.Analyse(TempFolder + "\\WMTemp\\" + assName + ".mp4", Int32.MaxValue);
+                        FFMpeg.Join(TempFolder + "\\WMTemp\\" + assName + ".mp4", TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
+                        analysis = FFProbe.Analyse(TempFolder + "\\WMTemp\\" + assName + ".mp4");
                         ///***字幕***
-                        GenerateSubtitleFile(analysis);
+                        GenerateSubtitleFile(analysis, TempFolder + "\\WMTemp\\" + assName + ".mp4");
                     }
                     else
                     {
-                        await FFMpeg.Join(TempFolder + "\\WMTemp\\" + vidName, null, TemporaryComplexVideo.Select(x => x.FileAnalysis).ToArray());
+                        FFMpeg.Join(TempFolder + "\\WMTemp\\" + vidName, TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
                     }
 
                 }
@@ -497,7 +497,7 @@ namespace VideoEditor.ViewModel
                     if (ComplexSubtitle != null && ComplexSubtitle.Count > 0)
                                         {
                     analysis = TemporaryComplexVideo[0].FileAnalysis;
-                    vidName = GenerateSubtitleFile(analysis);
+                    vidName = GenerateSubtitleFile(analysis, String.IsNullOrEmpty(TemporaryComplexVideo[0].TransCodingPath) ? TemporaryComplexVideo[0].FullPath : TemporaryComplexVideo[0].TransCodingPath);
                     }
                     JoinProgress(50);
                 }
@@ -569,7 +569,7 @@ namespace VideoEditor.ViewModel
             {
 
 
-                IMediaAnalysis analysis = FFProbe.Analyse(item.FullPath, Int32.MaxValue);
+                IMediaAnalysis analysis = FFProbe.Analyse(item.FullPath);
                 if (string.Equals(analysis.PrimaryVideoStream.CodecName, "mpeg4") ||
                         string.Equals(analysis.PrimaryVideoStream.CodecName, "mpeg2"))
                 {
@@ -582,14 +582,15 @@ namespace VideoEditor.ViewModel
                     {
                         File.Delete(path);
                     }
-                    string str = " -i \"" + analysis.Path + "\" -vcodec h264 -acodec aac \"" + path;
+                    string str = " -i \"" + item.FullPath + "\" -vcodec h264 -acodec aac \"" + path;
                     tokenSource = new CancellationTokenSource();
                     new CmdHelper(str, (TimeSpan time) => {
 #if DEBUG
                             Trace.WriteLine(time);
 #endif
                         }, tokenSource);
-                    analysis = FFProbe.Analyse(path, Int32.MaxValue);
+                    analysis = FFProbe.Analyse(path);
+                    item.TransCodingPath = path;
                 }
                 item.FileAnalysis = analysis;   
             }
@@ -625,7 +626,8 @@ namespace VideoEditor.ViewModel
                 TemporaryComplexVideo[i].TotalTime = ComplexVideo[i].TotalTime + TimeSpan.FromSeconds(frameTotalSeconds);
                 TemporaryComplexVideo[i].Name = frameName;
                 TemporaryComplexVideo[i].Path = TempFolder + "\\WMTemp\\";
-                TemporaryComplexVideo[i].FileAnalysis = FFProbe.Analyse(frameSetPath, Int32.MaxValue);
+                TemporaryComplexVideo[i].TransCodingPath = null;
+                TemporaryComplexVideo[i].FileAnalysis = FFProbe.Analyse(frameSetPath);
             }
         }
 
@@ -673,13 +675,13 @@ namespace VideoEditor.ViewModel
         /// 创建ASS文件(字幕导出 合成)
         /// </summary>
         /// <param name="mediaAnalysis"></param>
-        public string GenerateSubtitleFile(IMediaAnalysis mediaAnalysis)
+        public string GenerateSubtitleFile(IMediaAnalysis mediaAnalysis, string path)
         {
             var fontpath = Path.Combine(TempFolder + "\\WMVideoEditor", assName);
             ComplexSubtitleWriter(Path.Combine(ValueBase.BaseFolder, assName), mediaAnalysis);
             string str7 = Guid.NewGuid().ToString() + ".mp4";
 
-            string str1 = " -i \"" + mediaAnalysis.Path + "\" -vf subtitles=\"'" + fontpath.Replace("\\", "\\\\").Replace(":", "\\:") + "'\" \"" + TempFolder + "\\WMTemp\\" + str7 + "\"";
+            string str1 = " -i \"" + path + "\" -vf subtitles=\"'" + fontpath.Replace("\\", "\\\\").Replace(":", "\\:") + "'\" \"" + TempFolder + "\\WMTemp\\" + str7 + "\"";
 
             tokenSource = new CancellationTokenSource();
             new CmdHelper(str1, (TimeSpan time) => {

@@ -126,6 +126,7 @@ namespace VideoEditor.ViewModel
             {
                 FileCoverRemindOpen = true;
                 var b = new FileCoverRemind();
+                b.MyFileCoverName = FileName;
                 b.Width = Application.Current.MainWindow.ActualWidth;
                 b.Height = Application.Current.MainWindow.ActualHeight;
                 b.WindowStartupLocation = WindowStartupLocation.CenterOwner;
@@ -159,7 +160,7 @@ namespace VideoEditor.ViewModel
                 string fold = SubtitlesHelper.FormatPath(folder) + srtName;
                 args = " -i \"" + exportModel.MediaSource + "\"  -vf subtitles=\"'" + fold + "'\" \"" + outPath + "\"";
             }
-            else if (exportModel.ExportEnum == ExportEnum.Segmentation)
+            else if (exportModel.ExportEnum == ExportEnum.VideoClip)
             {
                 args = string.Format("-ss {0}  -i \"{1}\" -vcodec copy -acodec copy -t {2} \"{3}\"   -preset slow", exportModel.StartTime, exportModel.MediaSource, exportModel.EndTime - exportModel.StartTime, outPath);
             }

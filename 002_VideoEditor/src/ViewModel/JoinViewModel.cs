@@ -700,7 +700,7 @@ namespace VideoEditor.ViewModel
                                     {
                                         File.Delete(TempFolder + "\\WMTemp\\" + info.Name);
                                     }
-                                    string param = " -i \"" + fileAnalyse.Path + "\" -vcodec h264 \"" + TempFolder + "\\WMTemp\\" + info.Name;
+                                    string param = " -i \"" + info.FullName + "\" -vcodec h264 \"" + TempFolder + "\\WMTemp\\" + info.Name;
                                     tokenSource = new CancellationTokenSource();
                                     CmdHelper cmd = new CmdHelper(param, (time) =>
                                     { }, tokenSource);
@@ -720,7 +720,7 @@ namespace VideoEditor.ViewModel
                                         });
                                     }));
                                 }
-                                Bitmap bitmap = FFMpeg.Snapshot(fileAnalyse, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1L));
+                                Bitmap bitmap = BitmapHelper.Snapshot(info.FullName, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1L));
                                 pImageSource = BitmapHelper.ChangeBitmapToImageSource(bitmap);
                                 pImageSource.Freeze();
                                 foreach (JoinFileInfoModel model in Mp4FileList)
@@ -809,7 +809,7 @@ namespace VideoEditor.ViewModel
                             fileAnalyse = FFProbe.Analyse(m.FullName);
                             if (fileAnalyse != null)
                             {
-                                pImageSource = BitmapHelper.ChangeBitmapToImageSource(FFMpeg.Snapshot(fileAnalyse, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1L)));
+                                pImageSource = BitmapHelper.ChangeBitmapToImageSource(BitmapHelper.Snapshot(m.FullName, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1L)));
                             }
                         }
                         catch (Exception)

@@ -16,7 +16,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using NetPower.AnalysisReport;
-using VideoEditor.Commons;
 using VideoEditor.EasyPay;
 using VideoEditor.EasyPay.View;
 using VideoEditor.Infrastructure.Class;
@@ -300,9 +299,10 @@ namespace VideoEditor.ViewModel
         private void EvaluationMethod()
         {
             Process myProcess = new Process();
-            // In .NET Framework, Process.Start uses the shell by default, so Windows hands this
+            // Through the shell, which .NET does not use by default, Windows hands this
             // ms-windows-store URI to the Store app rather than running a file.
             ProcessStartInfo myProcessStartInfo = new ProcessStartInfo("ms-windows-store://review/?ProductId=YOUR_STORE_PRODUCT_ID");
+            myProcessStartInfo.UseShellExecute = true;
             myProcess.StartInfo = myProcessStartInfo;
             myProcess.Start();
 

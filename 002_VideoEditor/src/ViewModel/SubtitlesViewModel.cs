@@ -22,8 +22,6 @@ using EasyPay;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using NetPower.AnalysisReport;
-using NetPower.Common.ViewModel;
-using RestSharp;
 using Unosquare.FFME;
 using VideoEditor.EasyPay.View;
 using VideoEditor.Helper;
@@ -567,7 +565,7 @@ namespace VideoEditor.ViewModel
                     wmp.close();
                     // If the user accepts the not-a-member dialog, the purchase view opens through
                     // MainViewModel; either way, the file is not opened.
-                    if (MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.Message)
+                    if (MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.OK)
                         .Value)
                     {
                         App.Locator.Main.VIPMethod();

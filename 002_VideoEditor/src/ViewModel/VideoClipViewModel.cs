@@ -239,7 +239,7 @@ namespace VideoEditor.ViewModel
                     if (time > new TimeSpan(0, 9, 59))
                     {
                         player.close();
-                        var result = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.ConfirmCancel);
+                        var result = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo);
                         if (result.Value)
                         {
                             App.Locator.Main.VIPMethod();
@@ -287,7 +287,7 @@ namespace VideoEditor.ViewModel
                         }
                         if (fileAnalyse != null)
                         {
-                            tempImage = BitmapHelper.ChangeBitmapToImageSource(FFMpeg.Snapshot(fileAnalyse, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1)));
+                            tempImage = BitmapHelper.ChangeBitmapToImageSource(BitmapHelper.Snapshot(info.FullName, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1)));
                             tempImage.Freeze();
                         }
                     }
@@ -378,7 +378,7 @@ namespace VideoEditor.ViewModel
         /// </summary>
         private void ExportCommandExcuted()
         {
-            TorlaVex.AnalysisReport.AnalysisReportHelper.Report_CustomEvent("导出剪辑视频");
+            NetPower.AnalysisReport.AnalysisReportHelper.Report_CustomEvent("导出剪辑视频");
             if (global::EasyPay.UserAccountHelper.DefaultAccount.User!=null&& global::EasyPay.UserAccountHelper.DefaultAccount.User.IsVIP)
             {
                 //导出配置模型类

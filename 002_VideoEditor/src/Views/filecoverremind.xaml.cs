@@ -13,6 +13,18 @@ namespace VideoEditor.Views
             InitializeComponent();
         }
 
+        public static readonly DependencyProperty MyFileCoverNameProperty =
+            DependencyProperty.Register("MyFileCoverName", typeof(string), typeof(FileCoverRemind));
+
+        /// <summary>
+        /// 已存在的文件名
+        /// </summary>
+        public string MyFileCoverName
+        {
+            get { return (string)GetValue(MyFileCoverNameProperty); }
+            set { SetValue(MyFileCoverNameProperty, value); }
+        }
+
         /// <summary>
         /// 确认
         /// </summary>

@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using VideoEditor.Common;
 using VideoEditor.Helper;
-using VideoEditor.Style;
 using VideoEditor.ViewModel;
-using static VideoEditor.Common.ConstText;
 
 namespace VideoEditor.Views
 {
