@@ -814,7 +814,7 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OK); }));
+                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); }));
                         return;
                     }
                 }
@@ -922,7 +922,7 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OK); }));
+                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); }));
                         return;
                     }
                 }
@@ -1032,7 +1032,7 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.OK); }));
+                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); }));
                         return;
                     }
                 }
@@ -1345,7 +1345,7 @@ namespace VideoEditor.ViewModel
                     }
                     else
                     {
-                        MessageBoxWindow.ShowDialog("VideoPointerIllegal", Application.Current.MainWindow, MsgBoxType.OK);
+                        MessageBoxWindow.ShowDialog("VideoPointerIllegal", Application.Current.MainWindow, MsgBoxType.YesOrNo);
                         return;
                     }
                 }
@@ -1392,7 +1392,7 @@ namespace VideoEditor.ViewModel
         {
             if(StartTimeSpan > endTimeSpan)
             {
-                MessageBoxWindow.ShowDialog("EndTimeBeforeStartTime", Application.Current.MainWindow, MsgBoxType.OK);
+                MessageBoxWindow.ShowDialog("EndTimeBeforeStartTime", Application.Current.MainWindow, MsgBoxType.YesOrNo);
             }
             if (value == "Add")
             {
