@@ -16,6 +16,8 @@ namespace VideoEditor.Views
                 var mediaElement = new Unosquare.FFME.MediaElement();
                 mediaElement.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#0F1732"));
                 mediaElement.LoadedBehavior = Unosquare.FFME.Common.MediaPlaybackState.Manual;
+                Grid.SetColumn(mediaElement, 1);
+                Grid.SetRowSpan(mediaElement, 3);
                 App.Locator.VideoClip.VideoMediaElement = mediaElement;
             }
             if (App.Locator.VideoClip.VideoMediaElement.Parent == null)
