@@ -43,8 +43,8 @@ namespace VideoEditor.ViewModel
         /// </summary>
         public void Clear()
         {
-            this.VideoMediaElement = null;
             VideoMediaElement?.Dispose();
+            this.VideoMediaElement = null;
             this.FileList.Clear();
             this.ShowAddVideo = true;
         }
@@ -189,7 +189,7 @@ namespace VideoEditor.ViewModel
                 {
                     if (VideoMediaElement.IsOpen)
                     {
-                        VideoMediaElement.Volume = value;
+                        VideoMediaElement.Volume = value / 100;
                     }
                 }
             }
@@ -332,7 +332,7 @@ namespace VideoEditor.ViewModel
         /// <param name="e"></param>
         private void Value_MediaOpened(object sender, MediaOpenedEventArgs e)
         {
-            VideoMediaElement.Volume = VideoVolue;
+            VideoMediaElement.Volume = VideoVolue / 100;
 
             StartTimeSpan = TimeSpan.Zero;
             //剪辑界面显示总时间
