@@ -61,8 +61,8 @@ namespace VideoEditor.ViewModel
         private SolidColorBrush textColor = new SolidColorBrush(Colors.White);
         public void Clear()
         {
-            VideoMediaElement = null;
             VideoMediaElement?.Dispose();
+            VideoMediaElement = null;
             SubtitleModels.Clear();
             ShowAddVideo = true;
         }
