@@ -23,6 +23,9 @@ namespace VideoEditor.Views
             }
             if (App.Locator.Join.MyMediaElement.Parent == null)
                 this.MediaGrid.Children.Add(App.Locator.Join.MyMediaElement);
+            //视频放在列表右侧的展示区域
+            Grid.SetColumn(App.Locator.Join.MyMediaElement, 1);
+            Grid.SetRowSpan(App.Locator.Join.MyMediaElement, 3);
         }
         private void ListSizeHeightChange(object sender, System.Windows.SizeChangedEventArgs e)
         {
