@@ -379,9 +379,9 @@ namespace VideoEditor.ViewModel
         /// </summary>
         public void Clear()
         {
+            MyMediaElement?.Dispose();
             MyMediaElement = null;
             JointListCount = 0;
-            MyMediaElement?.Dispose();
             Mp4FileList.Clear();
         }
         /// <summary>
@@ -526,6 +526,7 @@ namespace VideoEditor.ViewModel
         {
             JoinFileInfoModel info = obj as JoinFileInfoModel;
             info.States = 1;
+            CurrentPlayVideo = info;
             if (info.Id == 1)
             {
                 CurrentTime += Mp4FileList[0].TotalTime;
@@ -539,6 +540,7 @@ namespace VideoEditor.ViewModel
             {
                 await MyMediaElement.Open(new Uri(info.FullPath));
                 await MyMediaElement.Play();
+                PlayStates = Visibility.Collapsed;
             });
         }
 
@@ -656,7 +658,6 @@ namespace VideoEditor.ViewModel
                         player.close();
                     }
                 }
-                App.Locator.Main.Waiting = true;
                 if (Mp4FileList.Count >= 2)
                 {
                     var result = MessageBoxWindow.ShowDialog("JoinMultiVideoTip" , Application.Current.MainWindow);
@@ -665,6 +666,7 @@ namespace VideoEditor.ViewModel
                         return;
                     }
                 }
+                App.Locator.Main.Waiting = true;
                 Task.Run(async () =>
                 {
                     for (int i = 0; i < FileFullNames.Length; i++)
@@ -796,6 +798,24 @@ namespace VideoEditor.ViewModel
                     Mp4FileList.Clear();
                     JointListCount = 0;
                 }
+                if (!App.Locator.Main.IsVIP)
+                {
+                    WMPLib.WindowsMediaPlayer player = new WMPLib.WindowsMediaPlayer();
+                    foreach (var file in pFiles.Where(f => new FileInfo(f).Extension.ToLower().Contains("mp4")))
+                    {
+                        TimeSpan ts = TimeSpan.FromSeconds(player.newMedia(file).duration);
+                        player.close();
+                        if (ts > new TimeSpan(0, 9, 59))
+                        {
+                            var result = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow);
+                            if ((bool)result)
+                            {
+                                App.Locator.Main.VIPMethod();
+                            }
+                            return;
+                        }
+                    }
+                }
                 for (int i = 0; i < pFiles.Count(); i++)
                 {
                     var m = new FileInfo(pFiles[i]);
@@ -885,11 +905,11 @@ namespace VideoEditor.ViewModel
                 {
                     if (CurrentPlayVideo == Mp4FileList.Last())
                     {
-                        if ((Mp4FileList.Last().TotalTime.TotalSeconds - CurrentTime.TotalSeconds) < 1)
+                        if ((TotalTime.TotalSeconds - CurrentTime.TotalSeconds) < 1)
                         {
                             CurrentPlayVideo = Mp4FileList.First();
                             CurrentTime = TimeSpan.Zero;
-                            await MyMediaElement.Seek(CurrentTime);
+                            await MyMediaElement.Open(new Uri(CurrentPlayVideo.FullPath));
                             await MyMediaElement.Play();
                         }
                     }
