@@ -798,24 +798,6 @@ namespace VideoEditor.ViewModel
                     Mp4FileList.Clear();
                     JointListCount = 0;
                 }
-                if (!App.Locator.Main.IsVIP)
-                {
-                    WMPLib.WindowsMediaPlayer player = new WMPLib.WindowsMediaPlayer();
-                    foreach (var file in pFiles.Where(f => new FileInfo(f).Extension.ToLower().Contains("mp4")))
-                    {
-                        TimeSpan ts = TimeSpan.FromSeconds(player.newMedia(file).duration);
-                        player.close();
-                        if (ts > new TimeSpan(0, 9, 59))
-                        {
-                            var result = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow);
-                            if ((bool)result)
-                            {
-                                App.Locator.Main.VIPMethod();
-                            }
-                            return;
-                        }
-                    }
-                }
                 for (int i = 0; i < pFiles.Count(); i++)
                 {
                     var m = new FileInfo(pFiles[i]);
