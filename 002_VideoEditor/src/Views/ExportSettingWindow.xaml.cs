@@ -22,6 +22,14 @@ namespace VideoEditor.Views
             exportModel = new ExportViewModel(model);
             this.DataContext = exportModel;
             this.Loaded += ExportSettingWindow_Loaded;
+            //导出完成后打开输出位置并关闭（已关闭的窗口不再处理）
+            exportModel.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(ExportViewModel.CmdCompleted) && exportModel.CmdCompleted && IsVisible)
+                {
+                    btnConfirm_Click(btnConfirm, null);
+                }
+            };
         }
 
         /// <summary>
