@@ -146,7 +146,7 @@ namespace VideoEditor.ViewModel
             }
             set
             {
-                _saveName = value + ".mp4";
+                _saveName = value.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase) ? value : value + ".mp4";
                 this.RaisePropertyChanged(() => SaveName);
             }
         }
@@ -347,6 +347,9 @@ namespace VideoEditor.ViewModel
         /// </summary>
         private void LoadedMethod()
         {
+            ExportVisibility = Visibility.Visible;
+            ProVisibility = Visibility.Collapsed;
+            JoinOKVisibility = Visibility.Collapsed;
             if (JoinList != null && JoinList.Count > 0)
             {
                 SavePath = JoinList[0].Path;
@@ -354,7 +357,7 @@ namespace VideoEditor.ViewModel
                 Message = JoinList[0].FirstFrame;
             }
 
-            if (ComplexVideo != null && ComplexVideo.Count > 0)
+            if (ComplexExport && ComplexVideo != null && ComplexVideo.Count > 0)
             {
                 SavePath = ComplexVideo[0].Path;
                 SaveName = DateTime.Now.ToString("yyyyMMddHHmmss");
@@ -481,7 +484,7 @@ namespace VideoEditor.ViewModel
                         FFMpeg.Join(TempFolder + "\\WMTemp\\" + assName + ".mp4", TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
                         analysis = FFProbe.Analyse(TempFolder + "\\WMTemp\\" + assName + ".mp4");
                         ///***字幕***
-                        GenerateSubtitleFile(analysis, TempFolder + "\\WMTemp\\" + assName + ".mp4");
+                        vidName = GenerateSubtitleFile(analysis, TempFolder + "\\WMTemp\\" + assName + ".mp4");
                     }
                     else
                     {
@@ -520,9 +523,9 @@ namespace VideoEditor.ViewModel
 
                     string res = Guid.NewGuid().ToString() + ".mp4";
                     string complexStr = string.Empty;
-                    for (int i = 0; i < TemporaryComplexVideo.Count; i++)
+                    for (int i = 0; i < ComplexAudio.Count; i++)
                     {
-                        if (i == TemporaryComplexVideo.Count - 1)
+                        if (i == ComplexAudio.Count - 1)
                         {
                             res = resultName;
                         }
@@ -545,7 +548,7 @@ namespace VideoEditor.ViewModel
                 }
                 JoinProgress(100);
 
-                CopyToFile(TempFolder + "\\WMTemp\\" + resultName,OutputPath);
+                CopyToFile(TempFolder + "\\WMTemp\\" + vidName,OutputPath);
                 ProVisibility = Visibility.Collapsed;
                 JoinOKVisibility = Visibility.Visible;
                 DeleteTempFile();
@@ -677,8 +680,8 @@ namespace VideoEditor.ViewModel
         /// <param name="mediaAnalysis"></param>
         public string GenerateSubtitleFile(IMediaAnalysis mediaAnalysis, string path)
         {
-            var fontpath = Path.Combine(TempFolder + "\\WMVideoEditor", assName);
-            ComplexSubtitleWriter(Path.Combine(ValueBase.BaseFolder, assName), mediaAnalysis);
+            var fontpath = Path.Combine(TempFolder + "\\WMTemp", assName);
+            ComplexSubtitleWriter(fontpath, mediaAnalysis);
             string str7 = Guid.NewGuid().ToString() + ".mp4";
 
             string str1 = " -i \"" + path + "\" -vf subtitles=\"'" + fontpath.Replace("\\", "\\\\").Replace(":", "\\:") + "'\" \"" + TempFolder + "\\WMTemp\\" + str7 + "\"";
