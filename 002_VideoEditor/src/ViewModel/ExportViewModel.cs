@@ -152,7 +152,7 @@ namespace VideoEditor.ViewModel
                 {
                     foreach (var item in App.Locator.Subtitles.SubtitleModels)
                     {
-                        sr.WriteLine(item.Index.ToString() + "\r\n" + string.Format("{0:hh\\:mm\\:ss\\,fff}", item.StartTime) + " --> " + string.Format("{0:hh\\:mm\\:ss\\,fff}", item.EndTime) + "\r\n" + string.Format("<font size=\"{0}\">{{\\an{1}}}{2}</font>", item.FontSize, item.SubtitleAlignmentEnum.Align, item.Content));
+                        sr.WriteLine(item.Index.ToString() + "\r\n" + string.Format("{0:hh\\:mm\\:ss\\,fff}", item.StartTime) + " --> " + string.Format("{0:hh\\:mm\\:ss\\,fff}", item.EndTime) + "\r\n" + string.Format("<font size=\"{0}\" color=\"#{3}\">{{\\an{1}}}{2}</font>", item.FontSize, item.SubtitleAlignmentEnum.Align, item.Content, item.Foreground.Substring(3)));
                         sr.WriteLine();
                     }
                 }
