@@ -685,9 +685,9 @@ namespace VideoEditor.Views
             this.txtStartTime.Text = "00:00:00";
             this.txtEndTime.Text = "00:00:00";
             this.ColorPicker.SelectedBrush = new SolidColorBrush(Colors.White);
-            this.FontSizes.SelectedItem = "36";
+            this.FontSizes.SelectedItem = 36d;
             SubtitlesButton.SetResourceReference(ContentProperty, "SubtitleAdd");
-            SubtitlesButton.CommandParameter = null;
+            SubtitlesButton.CommandParameter = "Add";
         }
         /// <summary>
         /// 切换成视频页面
@@ -778,6 +778,7 @@ namespace VideoEditor.Views
                         VerticalAlignment = VerticalAlignment.Top,
                         Cursor = Cursors.Hand,
                         Content = item.FullPath,
+                        Tag = item.FullPath,
                         Foreground = Brushes.Transparent,
                         Background = new ImageBrush(item.FirstFrame)
                         {
