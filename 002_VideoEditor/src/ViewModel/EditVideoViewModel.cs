@@ -239,7 +239,7 @@ namespace VideoEditor.ViewModel
         { 
             get
             {
-                return TimeSpan.FromSeconds(CurrentTimePrecent * (VideoTotalTime > AudioTotalTime ? VideoTotalTime.TotalSeconds : AudioTotalTime.TotalSeconds + 10) * 2);
+                return TimeSpan.FromSeconds(CurrentTimePrecent * ((VideoTotalTime > AudioTotalTime ? VideoTotalTime.TotalSeconds : AudioTotalTime.TotalSeconds) + 10) * 2);
             }
         }
 
@@ -581,7 +581,7 @@ namespace VideoEditor.ViewModel
             {
                 CurrentTime = e.Position;
                 double start_left = 0;
-                double TotalTimeSeconds = (VideoTotalTime > AudioTotalTime ? VideoTotalTime.TotalSeconds : AudioTotalTime.TotalSeconds + 10) * 2;
+                double TotalTimeSeconds = ((VideoTotalTime > AudioTotalTime ? VideoTotalTime.TotalSeconds : AudioTotalTime.TotalSeconds) + 10) * 2;
                 if (CurrentPlayVideo != null && VideoThumbPosition.Count > 0 && string.Equals(CurrentPlayVideo.Name.Split('.').Last(), "mp4"))
                 {
                     start_left = VideoThumbPosition[CurrentPlayVideo.FullPath][0] / Dial_Cell_S;
@@ -665,7 +665,7 @@ namespace VideoEditor.ViewModel
             {
                 if (string.Equals(o, "Precent"))
                 {
-                    CurrentTime = TimeSpan.FromSeconds(Math.Round(CurrentTimePrecent, 2) * (VideoTotalTime > AudioTotalTime ? VideoTotalTime.TotalSeconds : AudioTotalTime.TotalSeconds + 10) * 2);
+                    CurrentTime = TimeSpan.FromSeconds(Math.Round(CurrentTimePrecent, 2) * ((VideoTotalTime > AudioTotalTime ? VideoTotalTime.TotalSeconds : AudioTotalTime.TotalSeconds) + 10) * 2);
                 }
                 Task.Run(async () => { await MyMediaElement.Seek(CurrentTime); });
             }
@@ -697,8 +697,8 @@ namespace VideoEditor.ViewModel
             }
             AudioMedia.Clear();
             SubtitleModels.Clear();
-            MyMediaElement = null;
             MyMediaElement?.Dispose();
+            MyMediaElement = null;
         }
         /// <summary>
         /// 导出视频
@@ -706,6 +706,11 @@ namespace VideoEditor.ViewModel
 
         private async Task ExportJoinMethod()
         {
+            if (global::EasyPay.UserAccountHelper.DefaultAccount.User == null || !global::EasyPay.UserAccountHelper.DefaultAccount.User.IsVIP)
+            {
+                global::EasyPay.UserAccountHelper.DefaultAccount.ShowLimitToastView();
+                return;
+            }
             PauseVideoMethod();
 
             var result = await Dialog.Show<ExportVideoControl>().Initialize<ExportVideoModel>(vm => 
@@ -1121,9 +1126,12 @@ namespace VideoEditor.ViewModel
                 }
                 await Application.Current.Dispatcher.Invoke(async () =>
                 {
-                    MediaElement AudioItem = new MediaElement();
-                    await AudioItem.Open(new Uri(Mp3FileList[0].FullPath));
-                    AudioMedia.Add(AudioItem);
+                    foreach (var added in Mp3FileList.Skip(Mp3FileList.Count - FileFullNames.Length).ToList())
+                    {
+                        MediaElement AudioItem = new MediaElement();
+                        await AudioItem.Open(new Uri(added.FullPath));
+                        AudioMedia.Add(AudioItem);
+                    }
                 });
 
                 Mp3FileList[0].States = MediaStates.Stoped;
@@ -1132,6 +1140,7 @@ namespace VideoEditor.ViewModel
                 {
 
                     AudioTotalTime += Mp3FileList[j].TotalTime;
+                    Mp3FileList[j].Id = j;
 
 
                 }
@@ -1178,7 +1187,7 @@ namespace VideoEditor.ViewModel
                             await MyMediaElement.Close();
                         }
                     });
-                    Mp4FileList.RemoveAt(item.Id);
+                    Mp4FileList.Remove(item);
                     VideoThumbPosition.Remove(item.FullPath);
                     RaisePropertyChanged(() => Mp4FileList);
                     Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
@@ -1226,7 +1235,7 @@ namespace VideoEditor.ViewModel
                             await MyMediaElement.Close();
                         }
                     });
-                    Mp3FileList.RemoveAt(item.Id);
+                    Mp3FileList.Remove(item);
                     AudioThumbPosition.Remove(item.FullPath);
                     RaisePropertyChanged(() => Mp3FileList);
                     Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
@@ -1283,6 +1292,7 @@ namespace VideoEditor.ViewModel
                 }
                 else if (MyMediaElement.Source == null && Mp4FileList.Count > 0)
                 {
+                    CurrentPlayVideo = Mp4FileList[0];
                     await MyMediaElement.Open(new Uri(Mp4FileList[0].FullPath));
                     await MyMediaElement.Play();
                 }
@@ -1335,20 +1345,22 @@ namespace VideoEditor.ViewModel
             var list = o as List<object>;
             if(list!=null)
             {
-                double Starter = (double)list[0];
-                double Ender = (double)list[1];
+                double Starter = (double)list[0] * Slider_Magnification;
+                double Ender = (double)list[1] * Slider_Magnification;
                 foreach (var item in VideoThumbPosition)
                 {
                     if (Starter > item.Value[0] && Ender < item.Value[1] && Starter < Ender)
                     {
                         VideoFullPath = item.Key;
                     }
-                    else
-                    {
-                        MessageBoxWindow.ShowDialog("VideoPointerIllegal", Application.Current.MainWindow, MsgBoxType.YesOrNo);
-                        return;
-                    }
                 }
+                if (VideoFullPath == string.Empty)
+                {
+                    MessageBoxWindow.ShowDialog("VideoPointerIllegal", Application.Current.MainWindow, MsgBoxType.YesOrNo);
+                    return;
+                }
+                Starter -= VideoThumbPosition[VideoFullPath][0];
+                Ender -= VideoThumbPosition[VideoFullPath][0];
                 var SavePath = TempFolder + "\\WMTemp\\";
                 var v = (VideoFullPath.Substring(VideoFullPath.LastIndexOf('\\') + 1)) ?? "";
                 var SaveName = $"{DateTime.Now:yyyyMMddHHmmss}{v.Substring(v.LastIndexOf('.'))}";
@@ -1393,6 +1405,7 @@ namespace VideoEditor.ViewModel
             if(StartTimeSpan > endTimeSpan)
             {
                 MessageBoxWindow.ShowDialog("EndTimeBeforeStartTime", Application.Current.MainWindow, MsgBoxType.YesOrNo);
+                return;
             }
             if (value == "Add")
             {
@@ -1429,6 +1442,7 @@ namespace VideoEditor.ViewModel
                 {
                     if (SubtitleModels[i].Index == s.Index)
                     {
+                        s.ASSMarginL = SubtitleModels[i].ASSMarginL; s.ASSMarginV = SubtitleModels[i].ASSMarginV; s.VideoLevel = SubtitleModels[i].VideoLevel;
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             SubtitleModels[i] = s;
@@ -1467,7 +1481,7 @@ namespace VideoEditor.ViewModel
                     }
                     if (Mp3FileList.Where(x => object.Equals(x.FullPath, btn.Tag)).Any())
                     {
-                        AudioMedia.Where(x => object.Equals(x.Name, btn.Tag)).FirstOrDefault()?.Close();
+                        AudioMedia.Where(x => object.Equals(x.Source, btn.Tag)).FirstOrDefault()?.Close();
                         Mp3FileList.Remove(Mp3FileList.Where(x => object.Equals(x.FullPath, btn.Tag)).First());
                         AudioThumbPosition.Remove(btn.Tag.ToString());
                     }
