@@ -706,11 +706,6 @@ namespace VideoEditor.ViewModel
 
         private async Task ExportJoinMethod()
         {
-            if (global::EasyPay.UserAccountHelper.DefaultAccount.User == null || !global::EasyPay.UserAccountHelper.DefaultAccount.User.IsVIP)
-            {
-                global::EasyPay.UserAccountHelper.DefaultAccount.ShowLimitToastView();
-                return;
-            }
             PauseVideoMethod();
 
             var result = await Dialog.Show<ExportVideoControl>().Initialize<ExportVideoModel>(vm => 
