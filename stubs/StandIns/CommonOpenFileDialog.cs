@@ -1,7 +1,7 @@
 /*
- * Stand-in for the folder/file picker of Microsoft.WindowsAPICodePack.Dialogs. It hands on to
- * WPF's own pickers: OpenFolderDialog when IsFolderPicker is set, otherwise OpenFileDialog, and
- * puts the chosen path in FileName.
+ * Stand-in for the folder picker of Microsoft.WindowsAPICodePack.Dialogs. The program only picks
+ * folders (IsFolderPicker), so it hands on to WPF's OpenFolderDialog and puts the chosen folder in
+ * FileName.
  */
 using Microsoft.Win32;
 
@@ -22,18 +22,9 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public CommonFileDialogResult ShowDialog()
         {
-            if (IsFolderPicker)
-            {
-                var folder = new OpenFolderDialog();
-                if (folder.ShowDialog() != true) return CommonFileDialogResult.Cancel;
-                FileName = folder.FolderName;
-            }
-            else
-            {
-                var file = new OpenFileDialog();
-                if (file.ShowDialog() != true) return CommonFileDialogResult.Cancel;
-                FileName = file.FileName;
-            }
+            var folder = new OpenFolderDialog();
+            if (folder.ShowDialog() != true) return CommonFileDialogResult.Cancel;
+            FileName = folder.FolderName;
             return CommonFileDialogResult.Ok;
         }
     }

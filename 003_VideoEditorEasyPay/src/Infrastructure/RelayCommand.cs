@@ -1,31 +1,16 @@
 /*
  * Commands for the windows' buttons: each runs the action it was built with and can always
- * execute. RelayCommand<T> passes the command parameter on as T.
+ * execute. RelayCommand<T> passes the command parameter on as T; RelayCommand ignores it.
  */
 using System;
 using System.Windows.Input;
 
 namespace VideoEditor.EasyPay.Infrastructure
 {
-    public class RelayCommand : ICommand
+    public class RelayCommand : RelayCommand<object>
     {
-        private readonly Action _execute;
-
-        public RelayCommand(Action execute)
+        public RelayCommand(Action execute) : base(_ => execute())
         {
-            _execute = execute;
-        }
-
-        public event EventHandler CanExecuteChanged { add { } remove { } }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            _execute();
         }
     }
 
