@@ -100,11 +100,14 @@ namespace EasyPay
         /// </summary>
         public void ShowPurchaseView()
         {
-            var owner = Application.Current.MainWindow;
-            while (new BuyVipWindow { Owner = owner }.ShowDialog() != true
-                && new RetainView { Owner = owner }.ShowDialog() == true)
+            Application.Current.Dispatcher.Invoke(() =>
             {
-            }
+                var owner = Application.Current.MainWindow;
+                while (new BuyVipWindow { Owner = owner }.ShowDialog() != true
+                    && new RetainView { Owner = owner }.ShowDialog() == true)
+                {
+                }
+            });
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace EasyPay
             CurrentLPrivilegeStatus = PrivilegeStatus.Loading;
             if (microsoftStoreContext == null)
             {
-                var canLoad = await DefaultUserLoginAsync();
+                var canLoad = await DefaultUserLoginAsync(false);
                 if (!canLoad)
                 {
                     CurrentLPrivilegeStatus = PrivilegeStatus.Fail;
