@@ -4,5 +4,3 @@
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("https://handyorg.github.io/handycontrol", "HandyControl.Controls")]
-[assembly: XmlnsDefinition("https://handyorg.github.io/handycontrol", "HandyControl.Data")]
-[assembly: XmlnsPrefix("https://handyorg.github.io/handycontrol", "hc")]

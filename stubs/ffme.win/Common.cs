@@ -24,15 +24,9 @@ namespace Unosquare.FFME.Common
 
     public class MediaOpenedEventArgs : EventArgs
     {
-        public MediaOpenedEventArgs(Uri source) { Source = source; }
-
-        public Uri Source { get; }
     }
 
     public class MediaFailedEventArgs : EventArgs
     {
-        public MediaFailedEventArgs(Exception errorException) { ErrorException = errorException; }
-
-        public Exception ErrorException { get; }
     }
 }

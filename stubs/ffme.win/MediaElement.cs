@@ -2,7 +2,8 @@
  * Stand-in for the FFME media element (a renderer). It draws no picture or sound, only its
  * Background, but keeps a player's state: Open reads the duration and picture size with
  * FFMpegCore's FFProbe and raises MediaOpened (or MediaFailed and answers false); while playing
- * a clock moves Position, raises PositionChanged, and at the end stops and raises MediaEnded.
+ * a clock moves Position, raises PositionChanged, and at the end stops and raises MediaEnded;
+ * a seek raises PositionChanged later, after the call has returned.
  * Every call may come from any thread; the state changes and events happen on the element's
  * own thread.
  */
@@ -54,12 +55,12 @@ namespace Unosquare.FFME
             {
                 info = await FFProbe.AnalyseAsync(source.IsAbsoluteUri && source.IsFile ? source.LocalPath : source.OriginalString);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return await OnOwnThread(() =>
                 {
                     CloseNow();
-                    MediaFailed?.Invoke(this, new MediaFailedEventArgs(ex));
+                    MediaFailed?.Invoke(this, new MediaFailedEventArgs());
                     return false;
                 });
             }
@@ -74,7 +75,7 @@ namespace Unosquare.FFME
                 frame = TimeSpan.FromSeconds(fps > 0 ? 1 / fps : 1 / 25.0);
                 IsOpen = true;
                 MediaState = MediaPlaybackState.Stop;
-                MediaOpened?.Invoke(this, new MediaOpenedEventArgs(source));
+                MediaOpened?.Invoke(this, new MediaOpenedEventArgs());
                 if (LoadedBehavior == MediaPlaybackState.Play) StartClock();
                 return true;
             });
@@ -148,7 +149,8 @@ namespace Unosquare.FFME
                 playedFrom = Position;
                 sincePlay.Restart();
             }
-            PositionChanged?.Invoke(this, new PositionChangedEventArgs(Position));
+            var moved = Position;
+            Dispatcher.BeginInvoke(new Action(() => PositionChanged?.Invoke(this, new PositionChangedEventArgs(moved))));
         }
 
         private void Tick()

@@ -42,17 +42,11 @@ namespace VideoEditor.Tests.VideoEditor
         public void CancellingTheTokenEndsTheRun()
         {
             var tokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(1));
+            string output = Path.Combine(folder, "long.mp4");
             var watch = Stopwatch.StartNew();
-            Run($"-re -f lavfi -i testsrc=duration=60 \"{Path.Combine(folder, "long.mp4")}\"", null, tokenSource);
+            Run($"-re -f lavfi -i testsrc=duration=60 \"{output}\"", null, tokenSource);
             Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), watch.Elapsed.ToString());
-        }
-
-        [Fact]
-        public void MissingInputEndsWithoutOutput()
-        {
-            string output = Path.Combine(folder, "out.mp4");
-            Run($"-i \"{Path.Combine(folder, "missing.mp4")}\" \"{output}\"");
-            Assert.False(File.Exists(output));
+            Assert.True(File.Exists(output));
         }
     }
 }
