@@ -13,6 +13,7 @@ using System.Collections.ObjectModel;
 using VideoEditor.Models;
 using System.IO;
 using FFMpegCore;
+using FFMpegCore.Exceptions;
 using System.Windows.Media;
 using System.Threading;
 using VideoEditor.Helper;
@@ -408,8 +409,10 @@ namespace VideoEditor.ViewModel
                 App.Locator.Main.Waiting = true;
                 _ = Task.Run(async () =>
                   {
-                      if (FFMpeg.Join(OutputPath, JoinList.Select(File => String.IsNullOrEmpty(File.TransCodingPath)?File.FullPath:File.TransCodingPath).ToArray()))
+                      JoinProgress(0);
+                      if (Join(OutputPath, JoinList.Select(File => String.IsNullOrEmpty(File.TransCodingPath)?File.FullPath:File.TransCodingPath).ToArray()))
                       {
+                          JoinProgress(100);
                           ProVisibility = Visibility.Collapsed;
                           JoinOKVisibility = Visibility.Visible;
                       }
@@ -473,6 +476,7 @@ namespace VideoEditor.ViewModel
                     TemporaryComplexVideo = new List<JoinFileInfoModel>();
                 }
                 TemporaryComplexVideo.AddRange(ComplexVideo);
+                bool joined = true;
                 if (ComplexVideo.Count > 1)
                 {
                     OtherFormatsVideoTranscoding();//其他格式 视频转码
@@ -481,14 +485,17 @@ namespace VideoEditor.ViewModel
                         JoinProgress(15);
                         if (ComplexSubtitle != null && ComplexSubtitle.Count > 0)
                     {
-                        FFMpeg.Join(TempFolder + "\\WMTemp\\" + assName + ".mp4", TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
-                        analysis = FFProbe.Analyse(TempFolder + "\\WMTemp\\" + assName + ".mp4");
-                        ///***字幕***
-                        vidName = GenerateSubtitleFile(analysis, TempFolder + "\\WMTemp\\" + assName + ".mp4");
+                        joined = Join(TempFolder + "\\WMTemp\\" + assName + ".mp4", TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
+                        if (joined)
+                        {
+                            analysis = FFProbe.Analyse(TempFolder + "\\WMTemp\\" + assName + ".mp4");
+                            ///***字幕***
+                            vidName = GenerateSubtitleFile(analysis, TempFolder + "\\WMTemp\\" + assName + ".mp4");
+                        }
                     }
                     else
                     {
-                        FFMpeg.Join(TempFolder + "\\WMTemp\\" + vidName, TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
+                        joined = Join(TempFolder + "\\WMTemp\\" + vidName, TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
                     }
 
                 }
@@ -503,6 +510,14 @@ namespace VideoEditor.ViewModel
                     vidName = GenerateSubtitleFile(analysis, String.IsNullOrEmpty(TemporaryComplexVideo[0].TransCodingPath) ? TemporaryComplexVideo[0].FullPath : TemporaryComplexVideo[0].TransCodingPath);
                     }
                     JoinProgress(50);
+                }
+                if (!joined)
+                {
+                    ExportVisibility = Visibility.Visible;
+                    ProVisibility = Visibility.Collapsed;
+                    DeleteTempFile();
+                    App.Locator.Main.Waiting = false;
+                    return;
                 }
 
                 if (TemporaryComplexVideo != null && TemporaryComplexVideo.Count > 0)
@@ -554,6 +569,22 @@ namespace VideoEditor.ViewModel
                 DeleteTempFile();
                 App.Locator.Main.Waiting = false;
             });
+        }
+
+        /// <summary>
+        /// FFMpeg.Join throws when the join fails (ArgumentException for an odd frame size): a
+        /// failure, thrown or returned, answers false.
+        /// </summary>
+        static bool Join(string output, string[] paths)
+        {
+            try
+            {
+                return FFMpeg.Join(output, paths);
+            }
+            catch (Exception ex) when (ex is FFMpegException || ex is ArgumentException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

@@ -688,7 +688,7 @@ namespace VideoEditor.ViewModel
                                             Id = i,
                                             Name = info.Name,
                                             Path = info.DirectoryName,
-                                            TransCodingPath = System.IO.Path.Combine("" + TempFolder + "\\WMTemp\\" + info.Name),
+                                            TransCodingPath = System.IO.Path.Combine("" + TempFolder + "\\WMTemp\\" + info.Name + ".mp4"),
                                             FullPath = info.FullName,
                                             FileSize = info.Length,
                                             TotalTime = fileAnalyse.Duration
@@ -698,11 +698,11 @@ namespace VideoEditor.ViewModel
                                     {
                                         Directory.CreateDirectory(TempFolder + "\\WMTemp");
                                     }
-                                    if (File.Exists(TempFolder + "\\WMTemp\\" + info.Name))
+                                    if (File.Exists(TempFolder + "\\WMTemp\\" + info.Name + ".mp4"))
                                     {
-                                        File.Delete(TempFolder + "\\WMTemp\\" + info.Name);
+                                        File.Delete(TempFolder + "\\WMTemp\\" + info.Name + ".mp4");
                                     }
-                                    string param = " -i \"" + info.FullName + "\" -vcodec h264 \"" + TempFolder + "\\WMTemp\\" + info.Name;
+                                    string param = " -i \"" + info.FullName + "\" -vcodec h264 -acodec aac \"" + TempFolder + "\\WMTemp\\" + info.Name + ".mp4";
                                     tokenSource = new CancellationTokenSource();
                                     CmdHelper cmd = new CmdHelper(param, (time) =>
                                     { }, tokenSource);
