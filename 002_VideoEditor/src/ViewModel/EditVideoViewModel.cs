@@ -710,7 +710,8 @@ namespace VideoEditor.ViewModel
 
             var result = await Dialog.Show<ExportVideoControl>().Initialize<ExportVideoModel>(vm => 
             {
-                vm.ComplexVideo = Mp4FileList.ToList();
+                // The export rewrites its items (padded and transcoded copies), so it gets copies.
+                vm.ComplexVideo = Mp4FileList.Select(x => new JoinFileInfoModel { Id = x.Id, Name = x.Name, Path = x.Path, FullPath = x.FullPath, FileSize = x.FileSize, TotalTime = x.TotalTime, FirstFrame = x.FirstFrame }).ToList();
                 vm.ComplexSubtitle = SubtitleModels.ToList();
                 vm.ComplexAudio = Mp3FileList.ToList();
                 vm.ComplexExport = true;

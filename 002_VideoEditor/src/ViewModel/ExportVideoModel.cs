@@ -547,7 +547,7 @@ namespace VideoEditor.ViewModel
                         int videoLeft = App.Locator.EditVideoVM.AudioThumbPosition[ComplexAudio[i].FullPath][0];
                         videoLeft = (int)((videoLeft / App.Locator.EditVideoVM.Dial_Cell_S) * 1000);
 
-                        string audioStr = $"-y -i \"{TempFolder}\\WMTemp\\{vidName}\" -i \"{ComplexAudio[i].FullPath}\" -filter_complex \"[1]adelay = { videoLeft }| { videoLeft } =[s1]; [0][s1]amix\" \"{ TempFolder }\\WMTemp\\{ res }\"";
+                        string audioStr = $"-y -i \"{TempFolder}\\WMTemp\\{vidName}\" -i \"{ComplexAudio[i].FullPath}\" -filter_complex \"[1]adelay = { videoLeft }| { videoLeft } =[s1]; [0][s1]amix\" -c:v copy \"{ TempFolder }\\WMTemp\\{ res }\"";
                         tokenSource = new CancellationTokenSource();
                         new CmdHelper(audioStr, (TimeSpan time) => {
 #if DEBUG
@@ -635,20 +635,20 @@ namespace VideoEditor.ViewModel
         /// </summary>
         void AddBlackJeanToTheVideo()
         {
-            for (int i = 0; i < App.Locator.EditVideoVM.Mp4FileList.Count - 1; i++)
+            for (int i = 0; i < ComplexVideo.Count - 1; i++)
             {
                 string frameName = DateTime.Now.ToFileTimeUtc().ToString() + ".mp4";
                 string frameSetPath = TempFolder + "\\WMTemp\\" + frameName;
 
 
-                int leftBarOne = App.Locator.EditVideoVM.VideoThumbPosition[App.Locator.EditVideoVM.Mp4FileList[i].FullPath][1];
-                int rightBarTwo = App.Locator.EditVideoVM.VideoThumbPosition[App.Locator.EditVideoVM.Mp4FileList[i + 1].FullPath][0];
+                int leftBarOne = App.Locator.EditVideoVM.VideoThumbPosition[ComplexVideo[i].FullPath][1];
+                int rightBarTwo = App.Locator.EditVideoVM.VideoThumbPosition[ComplexVideo[i + 1].FullPath][0];
 
 
                 double frameTotalSeconds = (rightBarTwo - leftBarOne) / App.Locator.EditVideoVM.Dial_Cell_S;
 
 
-                string frameStr = $" -i \"{App.Locator.EditVideoVM.Mp4FileList[i].FullPath}\" -vf tpad=stop_mode=add:stop_duration={frameTotalSeconds} -ss 0 -t 480 \"{frameSetPath}\"";
+                string frameStr = $" -i \"{ComplexVideo[i].FullPath}\" -vf tpad=stop_mode=add:stop_duration={frameTotalSeconds} -ss 0 -t 480 \"{frameSetPath}\"";
                 tokenSource = new CancellationTokenSource();
                 new CmdHelper(frameStr, (TimeSpan time) =>
                 {
