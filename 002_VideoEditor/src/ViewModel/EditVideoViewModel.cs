@@ -663,11 +663,23 @@ namespace VideoEditor.ViewModel
         {
             if (isSlidePreview)
             {
+                var video = CurrentPlayVideo;
                 if (string.Equals(o, "Precent"))
                 {
                     CurrentTime = TimeSpan.FromSeconds(Math.Round(CurrentTimePrecent, 2) * ((VideoTotalTime > AudioTotalTime ? VideoTotalTime.TotalSeconds : AudioTotalTime.TotalSeconds) + 10) * 2);
+                    // The playhead gives the timeline's time: the video placed under it (else the
+                    // current one) is sought at that time less the video's start.
+                    var at = CurrentTime.TotalSeconds * Dial_Cell_S;
+                    video = Mp4FileList.FirstOrDefault(x => VideoThumbPosition[x.FullPath][0] <= at && at <= VideoThumbPosition[x.FullPath][1]) ?? CurrentPlayVideo;
+                    if (video != null) CurrentTime -= TimeSpan.FromSeconds(VideoThumbPosition[video.FullPath][0] / Dial_Cell_S);
                 }
-                Task.Run(async () => { await MyMediaElement.Seek(CurrentTime); });
+                var open = video != null && video != CurrentPlayVideo;
+                if (open) CurrentPlayVideo = video;
+                Task.Run(async () =>
+                {
+                    if (open) await MyMediaElement.Open(new Uri(video.FullPath));
+                    await MyMediaElement.Seek(CurrentTime);
+                });
             }
         }
         /// <summary>
@@ -794,7 +806,8 @@ namespace VideoEditor.ViewModel
                         (time) =>
                         {
                         }, tokenSource);
-                        AudioFile.Add(tempFolder2);
+                        // A video with no sound gives no audio file.
+                        if (File.Exists(tempFolder2)) AudioFile.Add(tempFolder2);
                     }
                     await AddVideoFile(VideoFile.ToArray());
                     await AddAudioFile(AudioFile.ToArray());
@@ -1177,13 +1190,14 @@ namespace VideoEditor.ViewModel
                 {
                     Task.Run(async () =>
                     {
-                        if (Object.Equals(CurrentPlayVideo.Id, item.Id))
+                        if (Object.Equals(CurrentPlayVideo, item))
                         {
                             await MyMediaElement.Pause();
                             await MyMediaElement.Close();
                         }
                     });
                     Mp4FileList.Remove(item);
+                    for (int j = 0; j < Mp4FileList.Count; j++) Mp4FileList[j].Id = j;
                     VideoThumbPosition.Remove(item.FullPath);
                     RaisePropertyChanged(() => Mp4FileList);
                     Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
@@ -1225,13 +1239,15 @@ namespace VideoEditor.ViewModel
                 {
                     Task.Run(async () =>
                     {
-                        if (Object.Equals(CurrentPlayVideo.Id, item.Id))
+                        if (Object.Equals(CurrentPlayVideo, item))
                         {
                             await MyMediaElement.Pause();
                             await MyMediaElement.Close();
                         }
                     });
+                    AudioMedia.Where(x => object.Equals(x.Source, item.FullPath)).FirstOrDefault()?.Close();
                     Mp3FileList.Remove(item);
+                    for (int j = 0; j < Mp3FileList.Count; j++) Mp3FileList[j].Id = j;
                     AudioThumbPosition.Remove(item.FullPath);
                     RaisePropertyChanged(() => Mp3FileList);
                     Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
@@ -1275,6 +1291,7 @@ namespace VideoEditor.ViewModel
                         {
                             CurrentPlayVideo = Mp4FileList.First();
                             CurrentTime = TimeSpan.Zero;
+                            await MyMediaElement.Open(new Uri(CurrentPlayVideo.FullPath));
                             await MyMediaElement.Seek(CurrentTime);
                             await MyMediaElement.Play();
                             return;
@@ -1473,12 +1490,14 @@ namespace VideoEditor.ViewModel
                             MyMediaElement.Close();
                         }
                         Mp4FileList.Remove(Mp4FileList.Where(x => object.Equals(x.FullPath, btn.Tag)).First());
+                        for (int j = 0; j < Mp4FileList.Count; j++) Mp4FileList[j].Id = j;
                         VideoThumbPosition.Remove(btn.Tag.ToString());
                     }
                     if (Mp3FileList.Where(x => object.Equals(x.FullPath, btn.Tag)).Any())
                     {
                         AudioMedia.Where(x => object.Equals(x.Source, btn.Tag)).FirstOrDefault()?.Close();
                         Mp3FileList.Remove(Mp3FileList.Where(x => object.Equals(x.FullPath, btn.Tag)).First());
+                        for (int j = 0; j < Mp3FileList.Count; j++) Mp3FileList[j].Id = j;
                         AudioThumbPosition.Remove(btn.Tag.ToString());
                     }
                     Messenger.Default.Send<object>(Mp4FileList, "FileChanged");

@@ -461,7 +461,7 @@ namespace VideoEditor.Views
             //选中视频
             CurrentBTN.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#8C4F46"));
             App.Locator.EditVideoVM.ViewSelectItem = CurrentBTN;
-            Messenger.Default.Send<object>(true, "ThumbMouseMoving");
+            Messenger.Default.Send<object>(false, "ThumbMouseMoving");
         }
         /// <summary>
         /// 上浮时的移动操作
