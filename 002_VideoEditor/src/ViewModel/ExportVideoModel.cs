@@ -483,9 +483,10 @@ namespace VideoEditor.ViewModel
                     JoinProgress(10);
                     AddBlackJeanToTheVideo();
                         JoinProgress(15);
+                    var paths = TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray();
                         if (ComplexSubtitle != null && ComplexSubtitle.Count > 0)
                     {
-                        joined = Join(TempFolder + "\\WMTemp\\" + assName + ".mp4", TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
+                        joined = Join(TempFolder + "\\WMTemp\\" + assName + ".mp4", paths);
                         if (joined)
                         {
                             analysis = FFProbe.Analyse(TempFolder + "\\WMTemp\\" + assName + ".mp4");
@@ -495,7 +496,7 @@ namespace VideoEditor.ViewModel
                     }
                     else
                     {
-                        joined = Join(TempFolder + "\\WMTemp\\" + vidName, TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray());
+                        joined = Join(TempFolder + "\\WMTemp\\" + vidName, paths);
                     }
 
                 }
