@@ -410,7 +410,7 @@ namespace VideoEditor.ViewModel
                 _ = Task.Run(async () =>
                   {
                       JoinProgress(0);
-                      if (Join(OutputPath, JoinList.Select(File => String.IsNullOrEmpty(File.TransCodingPath)?File.FullPath:File.TransCodingPath).ToArray()))
+                      if (Join(OutputPath, JoinList.Select(InputPath).ToArray()))
                       {
                           JoinProgress(100);
                           ProVisibility = Visibility.Collapsed;
@@ -483,7 +483,7 @@ namespace VideoEditor.ViewModel
                     JoinProgress(10);
                     AddBlackJeanToTheVideo();
                         JoinProgress(15);
-                    var paths = TemporaryComplexVideo.Select(x => String.IsNullOrEmpty(x.TransCodingPath) ? x.FullPath : x.TransCodingPath).ToArray();
+                    var paths = TemporaryComplexVideo.Select(InputPath).ToArray();
                         if (ComplexSubtitle != null && ComplexSubtitle.Count > 0)
                     {
                         joined = Join(TempFolder + "\\WMTemp\\" + assName + ".mp4", paths);
@@ -508,7 +508,7 @@ namespace VideoEditor.ViewModel
                     if (ComplexSubtitle != null && ComplexSubtitle.Count > 0)
                                         {
                     analysis = TemporaryComplexVideo[0].FileAnalysis;
-                    vidName = GenerateSubtitleFile(analysis, String.IsNullOrEmpty(TemporaryComplexVideo[0].TransCodingPath) ? TemporaryComplexVideo[0].FullPath : TemporaryComplexVideo[0].TransCodingPath);
+                    vidName = GenerateSubtitleFile(analysis, InputPath(TemporaryComplexVideo[0]));
                     }
                     JoinProgress(50);
                 }
@@ -570,6 +570,14 @@ namespace VideoEditor.ViewModel
                 DeleteTempFile();
                 App.Locator.Main.Waiting = false;
             });
+        }
+
+        /// <summary>
+        /// The file an item is read from: its transcoded copy when one was made.
+        /// </summary>
+        static string InputPath(JoinFileInfoModel item)
+        {
+            return String.IsNullOrEmpty(item.TransCodingPath) ? item.FullPath : item.TransCodingPath;
         }
 
         /// <summary>
