@@ -671,7 +671,7 @@ namespace VideoEditor.ViewModel
                     // current one) is sought at that time less the video's start.
                     var at = CurrentTime.TotalSeconds * Dial_Cell_S;
                     video = Mp4FileList.FirstOrDefault(x => VideoThumbPosition[x.FullPath][0] <= at && at <= VideoThumbPosition[x.FullPath][1]) ?? CurrentPlayVideo;
-                    if (video != null) CurrentTime -= TimeSpan.FromSeconds(VideoThumbPosition[video.FullPath][0] / Dial_Cell_S);
+                    if (video != null && VideoThumbPosition.ContainsKey(video.FullPath)) CurrentTime -= TimeSpan.FromSeconds(VideoThumbPosition[video.FullPath][0] / Dial_Cell_S);
                 }
                 var open = video != null && video != CurrentPlayVideo;
                 if (open) CurrentPlayVideo = video;
