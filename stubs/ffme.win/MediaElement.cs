@@ -3,7 +3,8 @@
  * Background, but keeps a player's state: Open reads the duration and picture size with
  * FFMpegCore's FFProbe and raises MediaOpened (or MediaFailed and answers false); while playing
  * a clock moves Position, raises PositionChanged, and at the end stops and raises MediaEnded;
- * a seek raises PositionChanged later, after the call has returned.
+ * a seek raises PositionChanged later, after the call has returned, at most one report pending
+ * and behind input and rendering.
  * Every call may come from any thread; the state changes and events happen on the element's
  * own thread.
  */
@@ -23,6 +24,7 @@ namespace Unosquare.FFME
         private readonly Stopwatch sincePlay = new Stopwatch();
         private TimeSpan playedFrom;
         private TimeSpan frame = TimeSpan.FromSeconds(1 / 25.0);
+        private bool seekReportPending;
 
         public MediaElement()
         {
@@ -149,8 +151,13 @@ namespace Unosquare.FFME
                 playedFrom = Position;
                 sincePlay.Restart();
             }
-            var moved = Position;
-            Dispatcher.BeginInvoke(new Action(() => PositionChanged?.Invoke(this, new PositionChangedEventArgs(moved))));
+            if (seekReportPending) return;
+            seekReportPending = true;
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            {
+                seekReportPending = false;
+                PositionChanged?.Invoke(this, new PositionChangedEventArgs(Position));
+            }));
         }
 
         private void Tick()
