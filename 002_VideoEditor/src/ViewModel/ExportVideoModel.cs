@@ -614,7 +614,7 @@ namespace VideoEditor.ViewModel
 
                 IMediaAnalysis analysis = FFProbe.Analyse(item.FullPath);
                 if (string.Equals(analysis.PrimaryVideoStream.CodecName, "mpeg4") ||
-                        string.Equals(analysis.PrimaryVideoStream.CodecName, "mpeg2"))
+                        string.Equals(analysis.PrimaryVideoStream.CodecName, "mpeg2video"))
                 {
                     var path = TempFolder + "\\WMTemp\\" + item.Name + ".mp4";
                     if (!Directory.Exists(TempFolder + "\\WMTemp"))

@@ -679,7 +679,7 @@ namespace VideoEditor.ViewModel
                             fileAnalyse = FFProbe.Analyse(info.FullName);
                             if (fileAnalyse != null)
                             {
-                                if (string.Equals(fileAnalyse.PrimaryVideoStream.CodecName, "mpeg4") || string.Equals(fileAnalyse.PrimaryVideoStream.CodecName, "mpeg2"))
+                                if (string.Equals(fileAnalyse.PrimaryVideoStream.CodecName, "mpeg4") || string.Equals(fileAnalyse.PrimaryVideoStream.CodecName, "mpeg2video"))
                                 {
                                     Application.Current.Dispatcher.Invoke((Action)(() =>
                                     {
