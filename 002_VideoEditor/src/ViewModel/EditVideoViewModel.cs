@@ -668,7 +668,8 @@ namespace VideoEditor.ViewModel
                 {
                     CurrentTime = TimeSpan.FromSeconds(Math.Round(CurrentTimePrecent, 2) * ((VideoTotalTime > AudioTotalTime ? VideoTotalTime.TotalSeconds : AudioTotalTime.TotalSeconds) + 10) * 2);
                     // The playhead gives the timeline's time: the video placed under it (else the
-                    // current one) is sought at that time less the video's start.
+                    // current one) is sought at that time less the video's start, when the
+                    // timeline holds a place for it.
                     var at = CurrentTime.TotalSeconds * Dial_Cell_S;
                     video = Mp4FileList.FirstOrDefault(x => VideoThumbPosition[x.FullPath][0] <= at && at <= VideoThumbPosition[x.FullPath][1]) ?? CurrentPlayVideo;
                     if (video != null && VideoThumbPosition.ContainsKey(video.FullPath)) CurrentTime -= TimeSpan.FromSeconds(VideoThumbPosition[video.FullPath][0] / Dial_Cell_S);
