@@ -539,6 +539,8 @@ namespace VideoEditor.ViewModel
 
                     string res = Guid.NewGuid().ToString() + ".mp4";
                     string complexStr = string.Empty;
+                    // An earlier export's result goes, so a failed mix leaves nothing to copy.
+                    File.Delete(TempFolder + "\\WMTemp\\" + resultName);
                     for (int i = 0; i < ComplexAudio.Count; i++)
                     {
                         if (i == ComplexAudio.Count - 1)
@@ -564,9 +566,10 @@ namespace VideoEditor.ViewModel
                 }
                 JoinProgress(100);
 
-                CopyToFile(TempFolder + "\\WMTemp\\" + vidName,OutputPath);
+                // A step that failed leaves no result to copy: the export panel comes back.
+                bool copied = CopyToFile(TempFolder + "\\WMTemp\\" + vidName,OutputPath);
                 ProVisibility = Visibility.Collapsed;
-                JoinOKVisibility = Visibility.Visible;
+                if (copied) JoinOKVisibility = Visibility.Visible; else ExportVisibility = Visibility.Visible;
                 DeleteTempFile();
                 App.Locator.Main.Waiting = false;
             });
@@ -866,13 +869,14 @@ namespace VideoEditor.ViewModel
         /// <summary>
         /// 拷贝文件
         /// </summary>
-        public void CopyToFile(string sourceName, string folderPath)
+        public bool CopyToFile(string sourceName, string folderPath)
         {
             FileInfo file = new FileInfo(sourceName);
             if (file.Exists)
             {
                 file.CopyTo(folderPath,true);
             }
+            return file.Exists;
         }
     }
 }

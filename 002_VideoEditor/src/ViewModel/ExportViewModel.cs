@@ -180,10 +180,19 @@ namespace VideoEditor.ViewModel
                         }));
                     }
                 }), tokenSource);
-                Application.Current.Dispatcher.Invoke(new Action(() =>
+                // A cancelled export is not completed: its cut-off output goes.
+                bool cancelled = tokenSource.IsCancellationRequested;
+                if (cancelled)
                 {
-                    Progress = 100;
-                }));
+                    File.Delete(outPath);
+                }
+                else
+                {
+                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    {
+                        Progress = 100;
+                    }));
+                }
                 Thread.Sleep(500);
                 if (exportModel.ExportEnum == ExportEnum.Subtitles)
                 {
@@ -193,7 +202,7 @@ namespace VideoEditor.ViewModel
                 {
                     CmdWaiting = false;
                     CmdRuning = false;
-                    CmdCompleted = true;
+                    CmdCompleted = !cancelled;
                 }));
             });
         }
