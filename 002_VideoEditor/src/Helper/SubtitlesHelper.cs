@@ -177,10 +177,11 @@ namespace VideoEditor.Helper
             Stack<string> paths = new Stack<string>();           
             DirectoryInfo Directory = new DirectoryInfo(folder);
             var Root = Directory.Root.Name;
-            paths.Push(Directory.Name + "\\" + "\\");
+            // A drive root has no parent and pushes nothing: only the root is written.
+            if (Directory.Parent != null) paths.Push(Directory.Name + "\\" + "\\");
             // The loop stops once the parent is the root, so a folder directly under the root
             // pushes only its own name.
-            while (Directory.Parent.Name != Root)
+            while (Directory.Parent != null && Directory.Parent.Name != Root)
             {
                 paths.Push(Directory.Parent.Name + "\\" + "\\");
                 Directory = Directory.Parent;
