@@ -23,7 +23,7 @@ namespace VideoEditor.EasyPay.Hepler.Microsoft
 
         public static bool IsRunningAsUwp()
         {
-            if (Environment.OSVersion.Version <= new Version(6, 1))
+            if (Environment.OSVersion.Version < new Version(6, 2))
             {
                 return false; //Windows 7 不可能是 uwp
             }
