@@ -751,7 +751,7 @@ namespace VideoEditor.ViewModel
         private async void AddAudioMethod()
         {
             var dialog = new Microsoft.Win32.OpenFileDialog();
-            dialog.Filter = "音频文件|;*.mp3;*.acc";
+            dialog.Filter = "音频文件|;*.mp3;*.aac";
 
             dialog.Multiselect = false;
             if (dialog.ShowDialog() == true)
@@ -760,9 +760,15 @@ namespace VideoEditor.ViewModel
                 await Task.Run(async () =>
                 {
 
-                    await AddAudioFile(dialog.FileNames);
-                    App.Locator.Main.Waiting = false;
-                    Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
+                    try
+                    {
+                        await AddAudioFile(dialog.FileNames);
+                    }
+                    finally
+                    {
+                        App.Locator.Main.Waiting = false;
+                        Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
+                    }
 
                 });
             }
@@ -782,38 +788,45 @@ namespace VideoEditor.ViewModel
                 List<string> AudioFile = new List<string>();
                 Task.Run(async () => 
                 {
-                    foreach (var fileName in FileFullNames)
+                    // The busy overlay ends and the timeline is redrawn even when an import step throws.
+                    try
                     {
-                        var info = new FileInfo(fileName);
-                        var tempFolder = TempFolder + "\\WMTemp\\" + info.Name + ".mp4";
-
-                        if (!Directory.Exists(TempFolder + "\\WMTemp\\Video")) Directory.CreateDirectory(TempFolder + "\\WMTemp\\Video");
-
-                        if (File.Exists(tempFolder)) { File.Delete(tempFolder); }
-                        var exportArgs = $"-i \"{fileName}\" -vcodec copy -an \"{tempFolder}\"";
-                        tokenSource = new CancellationTokenSource();
-                        _ = new CmdHelper(exportArgs,
-                        (time) =>
+                        foreach (var fileName in FileFullNames)
                         {
-                        }, tokenSource);
-                        VideoFile.Add(tempFolder);
+                            var info = new FileInfo(fileName);
+                            var tempFolder = TempFolder + "\\WMTemp\\" + info.Name + ".mp4";
 
-                        var tempFolder2 = TempFolder + "\\WMTemp\\" + info.Name + ".aac";
-                        if (!Directory.Exists(TempFolder + "\\WMTemp\\Audio")) Directory.CreateDirectory(TempFolder + "\\WMTemp\\Audio");
-                        if (File.Exists(tempFolder2)) { File.Delete(tempFolder2); }
-                        var exportAudioArgs = $"-i \"{fileName}\" -acodec aac -vn \"{tempFolder2}\"";
-                        tokenSource = new CancellationTokenSource();
-                        _ = new CmdHelper(exportAudioArgs,
-                        (time) =>
-                        {
-                        }, tokenSource);
-                        // A video with no sound gives no audio file.
-                        if (File.Exists(tempFolder2)) AudioFile.Add(tempFolder2);
+                            if (!Directory.Exists(TempFolder + "\\WMTemp\\Video")) Directory.CreateDirectory(TempFolder + "\\WMTemp\\Video");
+
+                            if (File.Exists(tempFolder)) { File.Delete(tempFolder); }
+                            var exportArgs = $"-i \"{fileName}\" -vcodec copy -an \"{tempFolder}\"";
+                            tokenSource = new CancellationTokenSource();
+                            _ = new CmdHelper(exportArgs,
+                            (time) =>
+                            {
+                            }, tokenSource);
+                            VideoFile.Add(tempFolder);
+
+                            var tempFolder2 = TempFolder + "\\WMTemp\\" + info.Name + ".aac";
+                            if (!Directory.Exists(TempFolder + "\\WMTemp\\Audio")) Directory.CreateDirectory(TempFolder + "\\WMTemp\\Audio");
+                            if (File.Exists(tempFolder2)) { File.Delete(tempFolder2); }
+                            var exportAudioArgs = $"-i \"{fileName}\" -acodec aac -vn \"{tempFolder2}\"";
+                            tokenSource = new CancellationTokenSource();
+                            _ = new CmdHelper(exportAudioArgs,
+                            (time) =>
+                            {
+                            }, tokenSource);
+                            // A video with no sound gives no audio file.
+                            if (File.Exists(tempFolder2)) AudioFile.Add(tempFolder2);
+                        }
+                        await AddVideoFile(VideoFile.ToArray());
+                        await AddAudioFile(AudioFile.ToArray());
                     }
-                    await AddVideoFile(VideoFile.ToArray());
-                    await AddAudioFile(AudioFile.ToArray());
-                    Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
-                    App.Locator.Main.Waiting = false;
+                    finally
+                    {
+                        Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
+                        App.Locator.Main.Waiting = false;
+                    }
                 });
             }
         }
@@ -1397,10 +1410,16 @@ namespace VideoEditor.ViewModel
                         Mp4FileList.Remove(Mp4FileList.First(x => string.Equals(x.FullPath, VideoFullPath)));
                         App.Locator.EditVideoVM.VideoThumbPosition.Remove(VideoFullPath);
                         App.Locator.EditVideoVM.VideoThumbPosition.Add(SavePath + SaveName, new List<int> {0, (int) (Ender-Starter) });
-                        await ClipVideoFile(new string[] { SavePath + SaveName });
+                        try
+                        {
+                            await ClipVideoFile(new string[] { SavePath + SaveName });
 #pragma warning restore CS4014
-                        Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
-                        App.Locator.Main.Waiting = false;
+                        }
+                        finally
+                        {
+                            Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
+                            App.Locator.Main.Waiting = false;
+                        }
                     }));
 
                 });

@@ -298,6 +298,7 @@ namespace VideoEditor.ViewModel
                             App.Locator.Main.ReturnMainCmd.Execute(null);
                         });
                         MessageBox.Show("文件或者文件路径无法正常打开");
+                        return;
                     }
                     foreach (JoinFileInfoModel item in FileList)
                     {
