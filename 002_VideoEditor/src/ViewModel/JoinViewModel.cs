@@ -441,7 +441,6 @@ namespace VideoEditor.ViewModel
         {
             Task.Run(async () =>
             {
-                isSlidePreview = false;
                 if (isSlidePreview)
                 {
                     await MyMediaElement.Seek(CurrentTime);
@@ -470,7 +469,7 @@ namespace VideoEditor.ViewModel
                             CurrentPlayVideo = Mp4FileList[i];
 
                             await MyMediaElement.Open(new Uri(CurrentPlayVideo.FullPath));
-                            return;
+                            break;
                         }
                     }
                     else
@@ -501,7 +500,7 @@ namespace VideoEditor.ViewModel
                 var percent= Mp4FileList[i].TotalTime.TotalSeconds / TotalTime.TotalSeconds;
                 Mp4FileList[i].Percent = percent;
                 Mp4FileList[i].Id = i;
-                if (i==0)
+                if (i==0 && !Mp4FileList.Contains(CurrentPlayVideo))
                 {
                     CurrentPlayVideo = Mp4FileList[i];
                 }
@@ -525,11 +524,12 @@ namespace VideoEditor.ViewModel
         private void FilePlayMethod(object obj)
         {
             JoinFileInfoModel info = obj as JoinFileInfoModel;
+            foreach (var item in Mp4FileList) item.States = 0;
             info.States = 1;
             CurrentPlayVideo = info;
             if (info.Id == 1)
             {
-                CurrentTime += Mp4FileList[0].TotalTime;
+                CurrentTime = Mp4FileList[0].TotalTime;
             }
             else
             {
@@ -816,6 +816,8 @@ namespace VideoEditor.ViewModel
                         }
                         catch (Exception)
                         {
+                            // A file ffprobe cannot read is skipped, as dropped files that are not mp4 are.
+                            if (fileAnalyse == null) continue;
                         }
                         Mp4FileList.Add(new JoinFileInfoModel()
                         {
