@@ -99,7 +99,7 @@ namespace VideoEditor.ViewModel
             foreach(var file in files)
             {
                 string[] data = file.Split('.');
-                if (!lastNames.Contains(Enumerable.Last<string>(data)))
+                if (!lastNames.Contains(Enumerable.Last<string>(data).ToLower()))
                 {
                     MessageBoxWindow.ShowDialog("JoinErrorTitle", Application.Current.MainWindow, MsgBoxType.OK);
                     return;

@@ -325,17 +325,24 @@ namespace VideoEditor.ViewModel
                     FileSystemInfo[] fileinfo = dir.GetFileSystemInfos();   //返回目录中所有文件和子目录
                     foreach (FileSystemInfo i in fileinfo)
                     {
-                        if (i is DirectoryInfo)            //判断是否文件夹
+                        try
                         {
-                            DirectoryInfo subdir = new DirectoryInfo(i.FullName);
-                            // Delete(true) removes the subfolder with all nested files and
-                            // folders; a locked file makes it throw, and the catch rethrows that
-                            // exception to the caller.
-                            subdir.Delete(true);          //删除子目录和文件
+                            if (i is DirectoryInfo)            //判断是否文件夹
+                            {
+                                DirectoryInfo subdir = new DirectoryInfo(i.FullName);
+                                // Delete(true) removes the subfolder with all nested files and
+                                // folders; a locked file makes it throw.
+                                subdir.Delete(true);          //删除子目录和文件
+                            }
+                            else
+                            {
+                                File.Delete(i.FullName);      //删除指定文件
+                            }
                         }
-                        else
+                        // A locked or read-only entry stays until a later start; the rest are
+                        // still deleted and the start page still opens.
+                        catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                         {
-                            File.Delete(i.FullName);      //删除指定文件
                         }
                     }
                 }
