@@ -189,8 +189,8 @@ namespace VideoEditor.Views
                         App.Locator.EditVideoVM.SubThumbPosition.Add(subtitle.Index.ToString(), new List<int>() { (int)SubBorder.Margin.Left, (int)(SubBorder.Width + SubBorder.Margin.Left), 0 });
                         foreach (var item in App.Locator.EditVideoVM.SubtitleModels) {
                             //在视频中的位置百分比
-                            subtitle.ASSMarginL = ((MediaGrid.ActualWidth) - StringHelper.Text_Length(item.Content) * item.FontSize) / 2 - (MediaGrid.ActualWidth - MediaGrid.ActualHeight * VideoScale) / 2;
-                            subtitle.ASSMarginV = (MediaGrid.ActualHeight) - item.FontSize;
+                            subtitle.ASSMarginL = ((MediaGrid.ActualWidth) - StringHelper.Text_Length(subtitle.Content) * subtitle.FontSize) / 2 - (MediaGrid.ActualWidth - MediaGrid.ActualHeight * VideoScale) / 2;
+                            subtitle.ASSMarginV = (MediaGrid.ActualHeight) - subtitle.FontSize;
                             subtitle.VideoLevel = (App.Locator.EditVideoVM.MyMediaElement.NaturalVideoHeight / (double)App.Locator.EditVideoVM.MyMediaElement.ActualHeight);
                         }
                         continue;
@@ -228,6 +228,7 @@ namespace VideoEditor.Views
                     SubBorder1.Child = bord1;
                     SubGrid1.Children.Add(SubBorder1);
                     SubListPanel.Children.Add(SubGrid1);
+                    this.SubPanelItemList.RemoveAll(x => x.Tag.ToString() == subtitle.Index.ToString());
                     this.SubPanelItemList.Add(SubBorder1);
                     App.Locator.EditVideoVM.SubThumbPosition[subtitle.Index.ToString()] = new List<int>() { (int)SubBorder1.Margin.Left, (int)(SubBorder1.Width + SubBorder1.Margin.Left), 0 };
                 }
@@ -479,7 +480,7 @@ namespace VideoEditor.Views
                     App.Locator.EditVideoVM.VideoThumbPosition[CurrentBTN.Tag.ToString()][0] = (int)StackPanelXmv;
                     App.Locator.EditVideoVM.VideoThumbPosition[CurrentBTN.Tag.ToString()][1] = (int)(StackPanelXmv + CurrentBTN.ActualWidth);
                 }
-                else {
+                else if (StackPanelXmv - pos.X != 0) {
                     CurrentBTN.Margin = new Thickness(0, 0, 0, 0);
                     App.Locator.EditVideoVM.VideoThumbPosition[CurrentBTN.Tag.ToString()][0] = 0;
                     App.Locator.EditVideoVM.VideoThumbPosition[CurrentBTN.Tag.ToString()][1] = (int)CurrentBTN.ActualWidth;
@@ -732,7 +733,7 @@ namespace VideoEditor.Views
         /// <param name="e"></param>
         private void Z_Parid_PointerEnd_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if ((e.NewValue - ShaderCanvas.Margin.Left) > 0) {
+            if ((e.NewValue * Z_Parid_zoomSlider.Value - ShaderCanvas.Margin.Left) > 0) {
                 ShaderCanvas.Width = (e.NewValue) * Z_Parid_zoomSlider.Value - ShaderCanvas.Margin.Left;
             }
         }
