@@ -12,7 +12,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Windows.Services.Store;
-using VideoEditor.EasyPay.Hepler.Microsoft;
+using VideoEditor.EasyPay.Helper.Microsoft;
 using VideoEditor.EasyPay.Infrastructure;
 using VideoEditor.EasyPay.Model.Microsoft;
 using VideoEditor.EasyPay.View.Microsoft;
@@ -25,7 +25,7 @@ namespace VideoEditor.EasyPay.ViewModel.Microsoft
     public class MSPaymentViewModel : ViewModelBase
     {
         [Import]
-        public MSStoreHepler _MSStoreHelper { get; set; }
+        public MSStoreHelper _MSStoreHelper { get; set; }
 
         public List<MircosoftProductModel> MSAddOns { get; set; } = new List<MircosoftProductModel>();
 

@@ -6,7 +6,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace VideoEditor.EasyPay.Hepler.Microsoft
+namespace VideoEditor.EasyPay.Helper.Microsoft
 {
     public static class EnvironmentHelper
     {

@@ -21,17 +21,17 @@ using Windows.Services.Store;
 using Windows.System;
 using WinRT;
 
-namespace VideoEditor.EasyPay.Hepler.Microsoft
+namespace VideoEditor.EasyPay.Helper.Microsoft
 {
-    [System.ComponentModel.Composition.Export(typeof(MSStoreHepler))]
-    public class MSStoreHepler
+    [System.ComponentModel.Composition.Export(typeof(MSStoreHelper))]
+    public class MSStoreHelper
     {
         public User? CurrentUser { get; set; }
         public string LocalUserDisplayName { get; set; }
         public bool IsVIP { get; set; }
         public string ExpirationDate { get; set; }
         public StoreContext _StoreContext { get; set; }
-        public MSStoreHepler()
+        public MSStoreHelper()
         {
             // Outside that environment nothing is set, leaving _StoreContext null. MSPay_Init is
             // async void, so the constructor returns at its first await, before the context
