@@ -144,7 +144,7 @@ namespace VideoEditor.EasyPay.Helper.Microsoft
             this.IsVIP = false;
         }
 
-        public async Task BuyNow(MircosoftProductModel _StoreProduct)
+        public async Task BuyNow(MicrosoftProductModel _StoreProduct)
         {
             // Premium users are not offered another purchase; the call returns without a dialog.
             if (IsVIP) { return;}
@@ -152,8 +152,8 @@ namespace VideoEditor.EasyPay.Helper.Microsoft
             // Binds the current main window as owner of the purchase dialog before each request.
             _iInitializeWithWindow.Initialize(Process.GetCurrentProcess().MainWindowHandle);
             // A missing product or store object ends the call quietly, without a dialog.
-            if (_StoreProduct?.ProducObj == null) { return; }
-            var storePurchaseResult = await _StoreProduct.ProducObj.RequestPurchaseAsync();
+            if (_StoreProduct?.ProductObj == null) { return; }
+            var storePurchaseResult = await _StoreProduct.ProductObj.RequestPurchaseAsync();
 
             var ExtendedError = string.Empty;
 

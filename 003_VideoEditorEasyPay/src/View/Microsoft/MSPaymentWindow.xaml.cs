@@ -17,8 +17,8 @@ namespace VideoEditor.EasyPay.View.Microsoft
     /// </summary>
     public partial class MSPaymentWindow : Window
     {
-        public List<MircosoftProductModel> MSAddOns { get; set; }
-        public MircosoftProductModel SelectProductModel { get; set; }
+        public List<MicrosoftProductModel> MSAddOns { get; set; }
+        public MicrosoftProductModel SelectProductModel { get; set; }
         public MSPaymentViewModel _MSPaymentViewModel { get; set; }
         public MSPaymentWindow()
         {

@@ -27,9 +27,9 @@ namespace VideoEditor.EasyPay.ViewModel.Microsoft
         [Import]
         public MSStoreHelper _MSStoreHelper { get; set; }
 
-        public List<MircosoftProductModel> MSAddOns { get; set; } = new List<MircosoftProductModel>();
+        public List<MicrosoftProductModel> MSAddOns { get; set; } = new List<MicrosoftProductModel>();
 
-        public MircosoftProductModel SelectAddOn { get; set; }
+        public MicrosoftProductModel SelectAddOn { get; set; }
 
         public MSPaymentWindow _MSPaymentWindow { get; set; }
 
@@ -98,11 +98,11 @@ namespace VideoEditor.EasyPay.ViewModel.Microsoft
                 }).ToList();
                 foreach (var item in storeProducts)
                 {
-                    MSAddOns.Add(new MircosoftProductModel()
+                    MSAddOns.Add(new MicrosoftProductModel()
                     {
                         Title = item.Title,
                         Price = item.Price.FormattedPrice,
-                        ProducObj = item
+                        ProductObj = item
                     });
                 }
                 // After the descending sort, index 0 is the highest-priced add-on; the Count check

@@ -9,7 +9,7 @@ using VideoEditor.EasyPay.Infrastructure;
 
 namespace VideoEditor.EasyPay.Model.Microsoft
 {
-    public class MircosoftProductModel: BindableBase
+    public class MicrosoftProductModel: BindableBase
     {
         private string _title;
 
@@ -42,7 +42,7 @@ namespace VideoEditor.EasyPay.Model.Microsoft
         
         private StoreProduct _productObj;
 
-        public StoreProduct ProducObj
+        public StoreProduct ProductObj
         {
             get { return _productObj; }
            set { UpdateProper(ref _productObj, value); }
