@@ -71,12 +71,12 @@ namespace EasyPay
                 var extendDataJson = JsonObject.Parse(store.ExtendedJsonData);
                 // Reads the first display SKU and its first availability as the offer that
                 // supplies the list price and recurrence policy.
-                var displaySkuAvailabilitie = extendDataJson["DisplaySkuAvailabilities"].GetArray()[0].GetObject();
-                var availabilityArray = displaySkuAvailabilitie["Availabilities"].GetArray()[0].GetObject();
-                var omd = availabilityArray["OrderManagementData"].GetObject();
+                var displaySkuAvailability = extendDataJson["DisplaySkuAvailabilities"].GetArray()[0].GetObject();
+                var availability = displaySkuAvailability["Availabilities"].GetArray()[0].GetObject();
+                var omd = availability["OrderManagementData"].GetObject();
                 var price = omd["Price"].GetObject();
                 var listPrice = price["ListPrice"].GetNumber();
-                var sku = displaySkuAvailabilitie["Sku"].GetObject();
+                var sku = displaySkuAvailability["Sku"].GetObject();
                 // vipType counts months per billing period: Year gives 12, Quarter 3 and Month 1.
                 // A SKU with a null recurrence policy gets 13, and any other unit type leaves it
                 // at 0.

@@ -35,15 +35,15 @@ public partial class App : Application
     /// <summary>
     /// 应用更新时间
     /// </summary>
-    long UPdateTime = 0;
+    long UpdateTime = 0;
     /// <summary>
     /// Milliseconds since the Unix epoch, taken from the stored first-install setting; it stays
     /// zero until AddExceptionAnalysis runs.
     /// </summary>
     public static long FirstInstallTime = 0;
-    public static readonly System.Version PackageVesion = Assembly.GetExecutingAssembly().GetName().Version;
+    public static readonly System.Version PackageVersion = Assembly.GetExecutingAssembly().GetName().Version;
     public static DataServicesPlatform Platform { get; set; } = DataServicesPlatform.netPower;
-    public static readonly DataServicesPlatform NetPowPackageChanne = DataServicesPlatform.netPower;
+    public static readonly DataServicesPlatform NetPowerPackageChannel = DataServicesPlatform.netPower;
     protected override void OnExit(ExitEventArgs e)
     {
         // Ends the process with exit code -1, which also stops any foreground threads that are
@@ -75,7 +75,7 @@ public partial class App : Application
         var directory = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
         // The last-write time of the application folder is used as the update time sent to
         // analytics.
-        UPdateTime = new DateTimeOffset(directory.LastWriteTime).ToUnixTimeMilliseconds();
+        UpdateTime = new DateTimeOffset(directory.LastWriteTime).ToUnixTimeMilliseconds();
         
         // Runs on the UI thread during Startup, so DispatcherHelper captures the UI dispatcher.
         DispatcherHelper.Initialize();
@@ -91,10 +91,10 @@ public partial class App : Application
         }
         // The saved text is parsed back as a local time and converted to Unix milliseconds.
         FirstInstallTime = new DateTimeOffset(Convert.ToDateTime(appset["FirstInstallTime"])).ToUnixTimeMilliseconds();
-        AnalysisManager.Initialize("windows.netpower.videoeditor", PackageVesion.ToString(3), NetPowPackageChanne,
-Convert.ToInt64(FirstInstallTime), UPdateTime, enable: false, startThread: true);
-        AnalysisReportHelper.Init("windows.netpower.videoeditor", PackageVesion.ToString(3), NetPowPackageChanne,
-Convert.ToInt64(FirstInstallTime), UPdateTime,false);
+        AnalysisManager.Initialize("windows.netpower.videoeditor", PackageVersion.ToString(3), NetPowerPackageChannel,
+Convert.ToInt64(FirstInstallTime), UpdateTime, enable: false, startThread: true);
+        AnalysisReportHelper.Init("windows.netpower.videoeditor", PackageVersion.ToString(3), NetPowerPackageChannel,
+Convert.ToInt64(FirstInstallTime), UpdateTime,false);
         // Only the run that wrote the setting reports activation, so later launches never repeat
         // it.
         if (generate)

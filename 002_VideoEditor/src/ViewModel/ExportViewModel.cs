@@ -85,11 +85,11 @@ namespace VideoEditor.ViewModel
             set => Set(ref cmdCompleted, value);
         }
 
-        private double rogress;
+        private double progress;
         public double Progress
         {
-            get => rogress;
-            set => Set(ref rogress, value);
+            get => progress;
+            set => Set(ref progress, value);
         }
         private bool fileCoverRemindOpen;
         public bool FileCoverRemindOpen

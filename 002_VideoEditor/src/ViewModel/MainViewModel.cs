@@ -37,7 +37,7 @@ namespace VideoEditor.ViewModel
             // The timer starts as soon as the view model is built and fires every 1000 ms on a
             // thread-pool thread, not on the UI thread.
             this.timer = new System.Timers.Timer(1000);
-            timer.Elapsed += LoginStatueTimer;
+            timer.Elapsed += LoginStatusTimer;
             timer.Enabled = true;
         }
 
@@ -115,7 +115,7 @@ namespace VideoEditor.ViewModel
                         // This deletes everything inside the WMTemp folder under the user's
                         // Documents (Personal) folder but keeps the folder itself, then opens the
                         // start page.
-                        DelectDir(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\WMTemp\\");
+                        DeleteDir(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\WMTemp\\");
                         _navigationService.NavigateTo("HomePage");
                     }));
             }
@@ -243,7 +243,7 @@ namespace VideoEditor.ViewModel
                 {
                     _loginCommand = new RelayCommand(() =>
                         {
-                            LoginMethond();
+                            LoginMethod();
                         });
                 }
 
@@ -255,7 +255,7 @@ namespace VideoEditor.ViewModel
         /// <summary>
         /// 定时器获取会员状态
         /// </summary>
-        private async void LoginStatueTimer(object sender, System.Timers.ElapsedEventArgs e)
+        private async void LoginStatusTimer(object sender, System.Timers.ElapsedEventArgs e)
         {
             // The flag check and set are separate steps, so they only reduce overlap between
             // ticks.
@@ -274,7 +274,7 @@ namespace VideoEditor.ViewModel
         /// <summary>
         /// 展示登录界面
         /// </summary>
-        public void LoginMethond()
+        public void LoginMethod()
         {
             AnalysisReportHelper.Report_ClickLogin();
             UserAccountHelper.DefaultAccount.ShowLoginView();
@@ -310,7 +310,7 @@ namespace VideoEditor.ViewModel
         /// <summary>
         /// 清空临时文件
         /// </summary>
-        public void DelectDir(string srcPath)
+        public void DeleteDir(string srcPath)
         {
             try
             {

@@ -271,10 +271,10 @@ namespace VideoEditor.ViewModel
                     try
                     {
                         fileAnalyse = FFProbe.Analyse(info.FullName);
-                        var reuslt = await VideoMediaElement.Open(new Uri(FileFullName));
-                        ShowAddVideo = !reuslt;
+                        var result = await VideoMediaElement.Open(new Uri(FileFullName));
+                        ShowAddVideo = !result;
 
-                        if (!reuslt)
+                        if (!result)
                         {
                             IsAddTitle = true;
                             this.IsAddTitle = false;
