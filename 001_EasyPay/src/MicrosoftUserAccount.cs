@@ -159,7 +159,6 @@ namespace EasyPay
                 User.UserName = firstName + " " + lastName;
                 User.ShowName = firstName + " " + lastName;
                 microsoftStoreContext = StoreContext.GetForUser(microsoftUser);
-                var enableDict = new List<StoreLicense>();
                 StoreAppLicense AppLicense = await microsoftStoreContext.GetAppLicenseAsync();
                 // Keeps licences with a non-null value, latest expiry first, so First() is the
                 // licence that lasts longest.

@@ -64,7 +64,7 @@ public partial class App : Application
     {
         this.InitializeComponent();
         // All setup happens in App_Startup rather than in the constructor.
-        this.Startup += new System.Windows.StartupEventHandler(this.App_Startup);
+        this.Startup += this.App_Startup;
     }
 
     /// <summary>
@@ -92,9 +92,9 @@ public partial class App : Application
         // The saved text is parsed back as a local time and converted to Unix milliseconds.
         FirstInstallTime = new DateTimeOffset(Convert.ToDateTime(appset["FirstInstallTime"])).ToUnixTimeMilliseconds();
         AnalysisManager.Initialize("windows.netpower.videoeditor", PackageVersion.ToString(3), NetPowerPackageChannel,
-Convert.ToInt64(FirstInstallTime), UpdateTime, enable: false, startThread: true);
+FirstInstallTime, UpdateTime, enable: false, startThread: true);
         AnalysisReportHelper.Init("windows.netpower.videoeditor", PackageVersion.ToString(3), NetPowerPackageChannel,
-Convert.ToInt64(FirstInstallTime), UpdateTime,false);
+FirstInstallTime, UpdateTime,false);
         // Only the run that wrote the setting reports activation, so later launches never repeat
         // it.
         if (generate)

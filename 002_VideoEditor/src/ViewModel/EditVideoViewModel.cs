@@ -523,10 +523,7 @@ namespace VideoEditor.ViewModel
         {
             get
             {
-                return new Lazy<RelayCommand<bool>>(()=>
-                {
-                    return new RelayCommand<bool>(async (async) => { await ExportJoinMethod(); });
-                }).Value;
+                return new RelayCommand<bool>(async _ => { await ExportJoinMethod(); });
 
             }
         }
@@ -842,7 +839,7 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); }));
+                        Application.Current.Dispatcher.Invoke(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); });
                         return;
                     }
                 }
@@ -855,7 +852,7 @@ namespace VideoEditor.ViewModel
                     {
                         mediaPlayer.close();
                         bool isGotoVip = false;
-                        Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; }));
+                        Application.Current.Dispatcher.Invoke(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; });
                         if(isGotoVip)
                         {
                             App.Locator.Main.VIPMethod();
@@ -874,7 +871,7 @@ namespace VideoEditor.ViewModel
 
                     await TempMedia.Open(new Uri(FileFullNames[i]));
 
-                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         Mp4FileList.Add(new JoinFileInfoModel
                         {
@@ -886,7 +883,7 @@ namespace VideoEditor.ViewModel
                             TotalTime = TempMedia.NaturalDuration.Value
                         });
                         timeSpan = TempMedia.NaturalDuration.Value;
-                    }));
+                    });
                     await TempMedia.Close();
 
                     var tempFolder = TempFolder + "\\WMTemp\\" + info.Name + ".png";
@@ -950,7 +947,7 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); }));
+                        Application.Current.Dispatcher.Invoke(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); });
                         return;
                     }
                 }
@@ -963,7 +960,7 @@ namespace VideoEditor.ViewModel
                         {
                             mediaPlayer.close();
                             bool isGotoVip = false;
-                            Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; }));
+                            Application.Current.Dispatcher.Invoke(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; });
                             if (isGotoVip)
                             {
                                 App.Locator.Main.VIPMethod();
@@ -981,7 +978,7 @@ namespace VideoEditor.ViewModel
 
                     await TempMedia.Open(new Uri(FileFullNames[i]));
 
-                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         Mp4FileList.Add(new JoinFileInfoModel
                         {
@@ -993,7 +990,7 @@ namespace VideoEditor.ViewModel
                             TotalTime = TempMedia.NaturalDuration.Value
                         });
                         timeSpan = TempMedia.NaturalDuration.Value;
-                    }));
+                    });
                     await TempMedia.Close();
 
                     var tempFolder = TempFolder + "\\WMTemp\\" + info.Name + ".png";
@@ -1060,7 +1057,7 @@ namespace VideoEditor.ViewModel
                 {
                     if (FileFullNames.Contains(item.FullPath))
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); }));
+                        Application.Current.Dispatcher.Invoke(() => { MessageBoxWindow.ShowDialog("ImportVideoExist", Application.Current.MainWindow, MsgBoxType.YesOrNo); });
                         return;
                     }
                 }
@@ -1073,7 +1070,7 @@ namespace VideoEditor.ViewModel
                         {
                             mediaPlayer.close();
                             bool isGotoVip = false;
-                            Application.Current.Dispatcher.Invoke(new Action(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; }));
+                            Application.Current.Dispatcher.Invoke(() => { isGotoVip = MessageBoxWindow.ShowDialog("NotVipMsg", Application.Current.MainWindow, MsgBoxType.YesOrNo).Value; });
                             if (isGotoVip)
                             {
                                 App.Locator.Main.VIPMethod();
@@ -1111,7 +1108,7 @@ namespace VideoEditor.ViewModel
                     }
                     else
                         Duration = TimeSpan.FromSeconds(mediaPlayer.newMedia(FileFullNames[i]).duration);
-                    Application.Current.Dispatcher.Invoke(new Action(() => 
+                    Application.Current.Dispatcher.Invoke(() => 
                     {
                         Mp3FileList.Add(new JoinFileInfoModel
                         {
@@ -1122,7 +1119,7 @@ namespace VideoEditor.ViewModel
                             FileSize = info.Length,
                             TotalTime = Duration
                         });
-                    }));
+                    });
                     mediaPlayer.close();
 
                     var tempFolder = TempFolder + "\\WMTemp\\Audio\\Wave\\" + info.Name + ".png";
@@ -1399,7 +1396,7 @@ namespace VideoEditor.ViewModel
                 tokenSource = new CancellationTokenSource();
                 Task.Run(() =>
                 {
-                    var helper = new CmdHelper(Args,
+                    _ = new CmdHelper(Args,
                         (time) =>
                         {
                         }, tokenSource);
@@ -1476,10 +1473,10 @@ namespace VideoEditor.ViewModel
                     if (SubtitleModels[i].Index == s.Index)
                     {
                         s.ASSMarginL = SubtitleModels[i].ASSMarginL; s.ASSMarginV = SubtitleModels[i].ASSMarginV; s.VideoLevel = SubtitleModels[i].VideoLevel;
-                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
                             SubtitleModels[i] = s;
-                        }));
+                        });
                     }
                 }
                 foreach (var item in SubThumbPosition)
@@ -1500,8 +1497,7 @@ namespace VideoEditor.ViewModel
         {
             if (ViewSelectItem != null)
             {
-                var o = ViewSelectItem;
-                if (o is Button btn)
+                if (ViewSelectItem is Button btn)
                 {
                     if (Mp4FileList.Where(x => object.Equals(x.FullPath, btn.Tag)).Any())
                     {
@@ -1522,7 +1518,7 @@ namespace VideoEditor.ViewModel
                     }
                     Messenger.Default.Send<object>(Mp4FileList, "FileChanged");
                 }
-                if (o is Border bor)
+                if (ViewSelectItem is Border bor)
                 {
                     Messenger.Default.Send<object>(SubtitleModels.Where(x => string.Equals(x.Index.ToString(), bor.Tag.ToString())).First(), "ShaderSubDisappear");
                     Messenger.Default.Send<object>(bor.Tag.ToString(), "SubtitleDelete");

@@ -442,7 +442,6 @@ namespace VideoEditor.ViewModel
 
             await Task.Run(async () =>
             {
-                string mediaPath = string.Empty;
                 IMediaAnalysis analysis = null;
                 JoinProgress(1);
                 VideoSort();//视频排序

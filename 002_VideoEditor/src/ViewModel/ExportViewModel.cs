@@ -103,8 +103,7 @@ namespace VideoEditor.ViewModel
         {
             CommonOpenFileDialog o = new CommonOpenFileDialog();
             o.IsFolderPicker = true;
-            var m = o.ShowDialog();
-            if (m == CommonFileDialogResult.Ok)
+            if (o.ShowDialog() == CommonFileDialogResult.Ok)
             {
                 FolderName = o.FileName;
                 ValueBase.BaseFolder = o.FileName;
@@ -169,17 +168,17 @@ namespace VideoEditor.ViewModel
             tokenSource = new CancellationTokenSource();
             Task.Run(() =>
             {
-                new CmdHelper(args, new Action<TimeSpan>((time) =>
+                new CmdHelper(args, (time) =>
                 {
                     if (time != TimeSpan.Zero)
                     {
                         double pro = (time.TotalSeconds / exportModel.NaturalDuration.TotalSeconds) * 100;
-                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
                             Progress = pro;
-                        }));
+                        });
                     }
-                }), tokenSource);
+                }, tokenSource);
                 // A cancelled export is not completed: its cut-off output goes.
                 bool cancelled = tokenSource.IsCancellationRequested;
                 if (cancelled)
@@ -188,22 +187,22 @@ namespace VideoEditor.ViewModel
                 }
                 else
                 {
-                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         Progress = 100;
-                    }));
+                    });
                 }
                 Thread.Sleep(500);
                 if (exportModel.ExportEnum == ExportEnum.Subtitles)
                 {
                     File.Delete(Path.Combine(folder, srtName));
                 }
-                Application.Current.Dispatcher.Invoke(new Action(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     CmdWaiting = false;
                     CmdRuning = false;
                     CmdCompleted = !cancelled;
-                }));
+                });
             });
         }
 

@@ -99,7 +99,7 @@ namespace VideoEditor.ViewModel
             foreach(var file in files)
             {
                 string[] data = file.Split('.');
-                if (!lastNames.Contains(Enumerable.Last<string>(data).ToLower()))
+                if (!lastNames.Contains(data.Last().ToLower()))
                 {
                     MessageBoxWindow.ShowDialog("JoinErrorTitle", Application.Current.MainWindow, MsgBoxType.OK);
                     return;

@@ -70,7 +70,7 @@ namespace VideoEditor.ViewModel
         {
             get
             {
-                return new Lazy<RelayCommand<bool>>(() => new RelayCommand<bool>(async (async) => { await ExportJoinMethod(); })).Value;
+                return new RelayCommand<bool>(async _ => { await ExportJoinMethod(); });
             }
         }
         /// <summary>
@@ -557,10 +557,10 @@ namespace VideoEditor.ViewModel
         private void ClearListMethod()
         {
             Mp4FileList.Clear();
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 JointListCount = 0;
-            }));
+            });
         }
         /// <summary>
         /// 视频播放结束事件
@@ -681,19 +681,19 @@ namespace VideoEditor.ViewModel
                             {
                                 if (string.Equals(fileAnalyse.PrimaryVideoStream.CodecName, "mpeg4") || string.Equals(fileAnalyse.PrimaryVideoStream.CodecName, "mpeg2video"))
                                 {
-                                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                                    Application.Current.Dispatcher.Invoke(() =>
                                     {
                                         Mp4FileList.Add(new JoinFileInfoModel()
                                         {
                                             Id = i,
                                             Name = info.Name,
                                             Path = info.DirectoryName,
-                                            TransCodingPath = System.IO.Path.Combine("" + TempFolder + "\\WMTemp\\" + info.Name + ".mp4"),
+                                            TransCodingPath = TempFolder + "\\WMTemp\\" + info.Name + ".mp4",
                                             FullPath = info.FullName,
                                             FileSize = info.Length,
                                             TotalTime = fileAnalyse.Duration
                                         });
-                                    }));
+                                    });
                                     if (!Directory.Exists(TempFolder + "\\WMTemp"))
                                     {
                                         Directory.CreateDirectory(TempFolder + "\\WMTemp");
@@ -704,12 +704,12 @@ namespace VideoEditor.ViewModel
                                     }
                                     string param = " -i \"" + info.FullName + "\" -vcodec h264 -acodec aac \"" + TempFolder + "\\WMTemp\\" + info.Name + ".mp4";
                                     tokenSource = new CancellationTokenSource();
-                                    CmdHelper cmd = new CmdHelper(param, (time) =>
+                                    new CmdHelper(param, (time) =>
                                     { }, tokenSource);
                                 }
                                 else
                                 {
-                                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                                    Application.Current.Dispatcher.Invoke(() =>
                                     {
                                         Mp4FileList.Add(new JoinFileInfoModel()
                                         {
@@ -720,7 +720,7 @@ namespace VideoEditor.ViewModel
                                             FileSize = info.Length,
                                             TotalTime = fileAnalyse.Duration
                                         });
-                                    }));
+                                    });
                                 }
                                 Bitmap bitmap = BitmapHelper.Snapshot(info.FullName, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1L));
                                 pImageSource = BitmapHelper.ChangeBitmapToImageSource(bitmap);
@@ -732,11 +732,11 @@ namespace VideoEditor.ViewModel
                                         model.FirstFrame = pImageSource;
                                     }
                                 }
-                                Application.Current.Dispatcher.Invoke((Action)(() =>
+                                Application.Current.Dispatcher.Invoke(() =>
                                 {
                                     TotalTime += fileAnalyse.Duration;
                                     JointListCount += 1;
-                                }));
+                                });
                             }
                         }
                         catch (Exception)
@@ -861,11 +861,9 @@ namespace VideoEditor.ViewModel
         /// </summary>
         private void GetEndTimeStr()
         {
-            bool cnt = TotalTime != TimeSpan.Zero;
-            if (cnt)
+            if (TotalTime != TimeSpan.Zero)
             {
-                bool flag = TotalTime.ToString().Contains('.');
-                if (flag)
+                if (TotalTime.ToString().Contains('.'))
                 {
                     EndPlayTime = TotalTime.ToString().Substring(0, TotalTime.ToString().LastIndexOf('.'));
                     return;

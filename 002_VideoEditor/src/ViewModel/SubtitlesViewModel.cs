@@ -72,9 +72,8 @@ namespace VideoEditor.ViewModel
         public void InitLoad()
         {
             FontSizes = new List<double>();
-            // C# has no octal literals, so 010 and 072 are decimal 10 and 72; keeping even values
-            // gives 10, 12, …, 70 (31 sizes).
-            for (var i = 010; i < 072; i++)
+            // Keeping even values gives 10, 12, …, 70 (31 sizes).
+            for (var i = 10; i < 72; i++)
             {
                 if (i % 2 == 0)
                     FontSizes.Add(i);

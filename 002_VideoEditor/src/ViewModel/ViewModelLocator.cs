@@ -89,8 +89,7 @@ namespace VideoEditor.ViewModel
         {
             get
             {
-                System.Lazy<ViewModelLocator> viewModelLocator = new System.Lazy<ViewModelLocator>(() => System.Windows.Application.Current.TryFindResource("Locator") as ViewModelLocator);
-                return viewModelLocator.Value;
+                return System.Windows.Application.Current.TryFindResource("Locator") as ViewModelLocator;
             }
         }
         public MainViewModel Main => ServiceLocator.Current.GetInstance<MainViewModel>();

@@ -529,8 +529,7 @@ namespace VideoEditor.Views
                     return;
                 }
             }
-            TextBlock tmp = new TextBlock() { Padding = new Thickness(0), Cursor = Cursors.Hand, Text = Sub.Content, Foreground = App.Locator.EditVideoVM.TextColor, Tag = Sub.Index.ToString(), FontSize = App.Locator.EditVideoVM.FontSize };
-            thumb = tmp;
+            thumb = new TextBlock() { Padding = new Thickness(0), Cursor = Cursors.Hand, Text = Sub.Content, Foreground = App.Locator.EditVideoVM.TextColor, Tag = Sub.Index.ToString(), FontSize = App.Locator.EditVideoVM.FontSize };
             //设置文本的位置，默认水平居中显示在视频的下方
             Canvas.SetLeft(thumb, ((MediaGrid.ActualWidth) - StringHelper.Text_Length(thumb.Text) * thumb.FontSize) / 2);
             Canvas.SetTop(thumb, (MediaGrid.ActualHeight) - thumb.FontSize);

@@ -155,10 +155,6 @@ namespace VideoEditor.EasyPay.Helper.Microsoft
             if (_StoreProduct?.ProductObj == null) { return; }
             var storePurchaseResult = await _StoreProduct.ProductObj.RequestPurchaseAsync();
 
-            var ExtendedError = string.Empty;
-
-            if (storePurchaseResult.ExtendedError != null) ExtendedError=storePurchaseResult.ExtendedError.Message;
-
             var _value = String.Empty;
             // The status is shown by its enum name; any status not listed throws instead of
             // showing a dialog.

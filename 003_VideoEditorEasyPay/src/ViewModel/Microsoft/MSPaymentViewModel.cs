@@ -91,10 +91,7 @@ namespace VideoEditor.EasyPay.ViewModel.Microsoft
                     // as ¥30 becomes "30" and sorts as 30. The list itself displays
                     // FormattedPrice.
                     var price = v.Price.FormattedBasePrice;
-                    string value = (Regex.Replace(price, @"[^\d]*", ""));
-                    var intPrice = Convert.ToDouble(value);
-
-                    return intPrice;
+                    return Convert.ToDouble(Regex.Replace(price, @"[^\d]*", ""));
                 }).ToList();
                 foreach (var item in storeProducts)
                 {
@@ -107,7 +104,7 @@ namespace VideoEditor.EasyPay.ViewModel.Microsoft
                 }
                 // After the descending sort, index 0 is the highest-priced add-on; the Count check
                 // above keeps this index valid.
-                MSAddOns[0].IsBest = System.Windows.Visibility.Visible;
+                MSAddOns[0].IsBest = Visibility.Visible;
                 SelectAddOn = MSAddOns[0];
                 _MSPaymentWindow = new MSPaymentWindow();
                 _MSPaymentWindow.DataContext = this;
