@@ -791,30 +791,30 @@ namespace VideoEditor.ViewModel
                         foreach (var fileName in FileFullNames)
                         {
                             var info = new FileInfo(fileName);
-                            var tempFolder = TempFolder + "\\WMTemp\\" + info.Name + ".mp4";
+                            var videoPath = TempFolder + "\\WMTemp\\" + info.Name + ".mp4";
 
                             if (!Directory.Exists(TempFolder + "\\WMTemp\\Video")) Directory.CreateDirectory(TempFolder + "\\WMTemp\\Video");
 
-                            if (File.Exists(tempFolder)) { File.Delete(tempFolder); }
-                            var exportArgs = $"-i \"{fileName}\" -vcodec copy -an \"{tempFolder}\"";
+                            if (File.Exists(videoPath)) { File.Delete(videoPath); }
+                            var exportArgs = $"-i \"{fileName}\" -vcodec copy -an \"{videoPath}\"";
                             tokenSource = new CancellationTokenSource();
                             _ = new CmdHelper(exportArgs,
                             (time) =>
                             {
                             }, tokenSource);
-                            VideoFile.Add(tempFolder);
+                            VideoFile.Add(videoPath);
 
-                            var tempFolder2 = TempFolder + "\\WMTemp\\" + info.Name + ".aac";
+                            var audioPath = TempFolder + "\\WMTemp\\" + info.Name + ".aac";
                             if (!Directory.Exists(TempFolder + "\\WMTemp\\Audio")) Directory.CreateDirectory(TempFolder + "\\WMTemp\\Audio");
-                            if (File.Exists(tempFolder2)) { File.Delete(tempFolder2); }
-                            var exportAudioArgs = $"-i \"{fileName}\" -acodec aac -vn \"{tempFolder2}\"";
+                            if (File.Exists(audioPath)) { File.Delete(audioPath); }
+                            var exportAudioArgs = $"-i \"{fileName}\" -acodec aac -vn \"{audioPath}\"";
                             tokenSource = new CancellationTokenSource();
                             _ = new CmdHelper(exportAudioArgs,
                             (time) =>
                             {
                             }, tokenSource);
                             // A video with no sound gives no audio file.
-                            if (File.Exists(tempFolder2)) AudioFile.Add(tempFolder2);
+                            if (File.Exists(audioPath)) AudioFile.Add(audioPath);
                         }
                         await AddVideoFile(VideoFile.ToArray());
                         await AddAudioFile(AudioFile.ToArray());
@@ -886,26 +886,26 @@ namespace VideoEditor.ViewModel
                     });
                     await TempMedia.Close();
 
-                    var tempFolder = TempFolder + "\\WMTemp\\" + info.Name + ".png";
+                    var firstFramePath = TempFolder + "\\WMTemp\\" + info.Name + ".png";
                     if (!Directory.Exists(TempFolder + "\\WMTemp")) Directory.CreateDirectory(TempFolder + "\\WMTemp");
 
-                    if (File.Exists(tempFolder)) { File.Delete(tempFolder); }
-                    var exportArgs = $"-ss 00:00:01 -i \"{info.FullName}\" -vframes 1 \"{tempFolder}\"";
+                    if (File.Exists(firstFramePath)) { File.Delete(firstFramePath); }
+                    var exportArgs = $"-ss 00:00:01 -i \"{info.FullName}\" -vframes 1 \"{firstFramePath}\"";
                     tokenSource = new CancellationTokenSource();
                     _ = new CmdHelper(exportArgs,
                     (time) =>
                     {
                     }, tokenSource);
-                    imageSource = new System.Drawing.Bitmap(tempFolder).ChangeBitmapToImageSource();
+                    imageSource = new System.Drawing.Bitmap(firstFramePath).ChangeBitmapToImageSource();
                     imageSource.Freeze();
 
-                    var tempFolder1 = TempFolder + "\\WMTemp\\" + info.Name + "end.png";
+                    var endFramePath = TempFolder + "\\WMTemp\\" + info.Name + "end.png";
                     if (!Directory.Exists(TempFolder + "\\WMTemp")) Directory.CreateDirectory(TempFolder + "\\WMTemp");
 
-                    if (File.Exists(tempFolder1)) { File.Delete(tempFolder1); }
-                    var exportArgs1 = $"-ss {timeSpan - TimeSpan.FromSeconds(1)} -i \"{info.FullName}\" -vframes 1 \"{tempFolder1}\"";
+                    if (File.Exists(endFramePath)) { File.Delete(endFramePath); }
+                    var endFrameArgs = $"-ss {timeSpan - TimeSpan.FromSeconds(1)} -i \"{info.FullName}\" -vframes 1 \"{endFramePath}\"";
                     tokenSource = new CancellationTokenSource();
-                    _ = new CmdHelper(exportArgs1,
+                    _ = new CmdHelper(endFrameArgs,
                     (time) =>
                     {
                     }, tokenSource);
@@ -915,8 +915,8 @@ namespace VideoEditor.ViewModel
                         if (string.Equals(item.FullPath, info.FullName))
                         {
                             item.FirstFrame = imageSource;
-                            item.FirstFramePath = tempFolder;
-                            item.EndFramePath = tempFolder1;
+                            item.FirstFramePath = firstFramePath;
+                            item.EndFramePath = endFramePath;
                         }
                     }
 
@@ -993,26 +993,26 @@ namespace VideoEditor.ViewModel
                     });
                     await TempMedia.Close();
 
-                    var tempFolder = TempFolder + "\\WMTemp\\" + info.Name + ".png";
+                    var firstFramePath = TempFolder + "\\WMTemp\\" + info.Name + ".png";
                     if (!Directory.Exists(TempFolder + "\\WMTemp")) Directory.CreateDirectory(TempFolder + "\\WMTemp");
 
-                    if (File.Exists(tempFolder)) { File.Delete(tempFolder); }
-                    var exportArgs = $"-ss 00:00:01 -i \"{info.FullName}\" -vframes 1 \"{tempFolder}\"";
+                    if (File.Exists(firstFramePath)) { File.Delete(firstFramePath); }
+                    var exportArgs = $"-ss 00:00:01 -i \"{info.FullName}\" -vframes 1 \"{firstFramePath}\"";
                     tokenSource = new CancellationTokenSource();
                     _ = new CmdHelper(exportArgs,
                     (time) =>
                     {
                     }, tokenSource);
-                    imageSource = new System.Drawing.Bitmap(tempFolder).ChangeBitmapToImageSource();
+                    imageSource = new System.Drawing.Bitmap(firstFramePath).ChangeBitmapToImageSource();
                     imageSource.Freeze();
 
-                    var tempFolder1 = TempFolder + "\\WMTemp\\" + info.Name + "end.png";
+                    var endFramePath = TempFolder + "\\WMTemp\\" + info.Name + "end.png";
                     if (!Directory.Exists(TempFolder + "\\WMTemp")) Directory.CreateDirectory(TempFolder + "\\WMTemp");
 
-                    if (File.Exists(tempFolder1)) { File.Delete(tempFolder1); }
-                    var exportArgs1 = $"-ss {timeSpan - TimeSpan.FromSeconds(1)} -i \"{info.FullName}\" -vframes 1 \"{tempFolder1}\"";
+                    if (File.Exists(endFramePath)) { File.Delete(endFramePath); }
+                    var endFrameArgs = $"-ss {timeSpan - TimeSpan.FromSeconds(1)} -i \"{info.FullName}\" -vframes 1 \"{endFramePath}\"";
                     tokenSource = new CancellationTokenSource();
-                    _ = new CmdHelper(exportArgs1,
+                    _ = new CmdHelper(endFrameArgs,
                     (time) =>
                     {
                     }, tokenSource);
@@ -1022,8 +1022,8 @@ namespace VideoEditor.ViewModel
                         if (string.Equals(item.FullPath, info.FullName))
                         {
                             item.FirstFrame = imageSource;
-                            item.FirstFramePath = tempFolder;
-                            item.EndFramePath = tempFolder1;
+                            item.FirstFramePath = firstFramePath;
+                            item.EndFramePath = endFramePath;
                         }
                     }
 
@@ -1088,16 +1088,16 @@ namespace VideoEditor.ViewModel
                     var lastStr = strs.Last();
                     if (string.Equals(lastStr.ToLower(), "mp3"))
                     {
-                        var tempFolder1 = TempFolder + "\\WMTemp\\Audio\\" + info.Name + ".aac";
+                        var aacPath = TempFolder + "\\WMTemp\\Audio\\" + info.Name + ".aac";
                         if (!Directory.Exists(TempFolder + "\\WMTemp\\Audio")) Directory.CreateDirectory(TempFolder + "\\WMTemp\\Audio");
-                        if (File.Exists(tempFolder1)) { File.Delete(tempFolder1); }
-                        var exportMp3Args = $"-i \"{info.FullName}\" -acodec aac -strict experimental -y \"{tempFolder1}\"";
+                        if (File.Exists(aacPath)) { File.Delete(aacPath); }
+                        var exportMp3Args = $"-i \"{info.FullName}\" -acodec aac -strict experimental -y \"{aacPath}\"";
                         tokenSource = new CancellationTokenSource();
                         _ = new CmdHelper(exportMp3Args,
                         (time) =>
                         {
                         }, tokenSource);
-                        info = new FileInfo(tempFolder1);
+                        info = new FileInfo(aacPath);
                     }
                     ImageSource imageSource = null;
 
@@ -1122,16 +1122,16 @@ namespace VideoEditor.ViewModel
                     });
                     mediaPlayer.close();
 
-                    var tempFolder = TempFolder + "\\WMTemp\\Audio\\Wave\\" + info.Name + ".png";
+                    var wavePath = TempFolder + "\\WMTemp\\Audio\\Wave\\" + info.Name + ".png";
                     if (!Directory.Exists(TempFolder + "\\WMTemp\\Audio\\Wave")) Directory.CreateDirectory(TempFolder + "\\WMTemp\\Audio\\Wave");
-                    if (File.Exists(tempFolder)) { File.Delete(tempFolder); }
-                    var exportArgs = $"-i \"{info.FullName}\" -filter_complex \"showwavespic=s=720*180\" -frames:v 1 \"{tempFolder}\"";
+                    if (File.Exists(wavePath)) { File.Delete(wavePath); }
+                    var exportArgs = $"-i \"{info.FullName}\" -filter_complex \"showwavespic=s=720*180\" -frames:v 1 \"{wavePath}\"";
                     tokenSource = new CancellationTokenSource();
                     _ = new CmdHelper(exportArgs,
                     (time) =>
                     {
                     }, tokenSource);
-                    imageSource = new System.Drawing.Bitmap(tempFolder).ChangeBitmapToImageSource();
+                    imageSource = new System.Drawing.Bitmap(wavePath).ChangeBitmapToImageSource();
                     imageSource.Freeze();
 
                     foreach (JoinFileInfoModel item in Mp3FileList)
@@ -1386,8 +1386,8 @@ namespace VideoEditor.ViewModel
                 Starter -= VideoThumbPosition[VideoFullPath][0];
                 Ender -= VideoThumbPosition[VideoFullPath][0];
                 var SavePath = TempFolder + "\\WMTemp\\";
-                var v = (VideoFullPath.Substring(VideoFullPath.LastIndexOf('\\') + 1)) ?? "";
-                var SaveName = $"{DateTime.Now:yyyyMMddHHmmss}{v.Substring(v.LastIndexOf('.'))}";
+                var fileName = VideoFullPath.Substring(VideoFullPath.LastIndexOf('\\') + 1);
+                var SaveName = $"{DateTime.Now:yyyyMMddHHmmss}{fileName.Substring(fileName.LastIndexOf('.'))}";
                 var Args = $"-ss {Starter / Dial_Cell_S} -t {(Ender - Starter) / Dial_Cell_S} -accurate_seek -i \"{VideoFullPath}\" -avoid_negative_ts 1 \"{SavePath}{SaveName}\" -preset slow";
                 if (!Directory.Exists(TempFolder + "\\WMTemp")) Directory.CreateDirectory(TempFolder + "\\WMTemp");
 

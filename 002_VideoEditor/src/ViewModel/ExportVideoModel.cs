@@ -451,9 +451,9 @@ namespace VideoEditor.ViewModel
                 {
                     string name = DateTime.Now.ToFileTimeUtc().ToString() + ".mp3";
                     string path = TempFolder + "\\WMTemp\\" + name;
-                    int leftBar = App.Locator.EditVideoVM.VideoThumbPosition[App.Locator.EditVideoVM.Mp4FileList[a].FullPath][1];
-                    int rightBar = App.Locator.EditVideoVM.VideoThumbPosition[App.Locator.EditVideoVM.Mp4FileList[a].FullPath][0];
-                    double totalSeconds = (leftBar - rightBar) / App.Locator.EditVideoVM.Dial_Cell_S;
+                    int rightBar = App.Locator.EditVideoVM.VideoThumbPosition[App.Locator.EditVideoVM.Mp4FileList[a].FullPath][1];
+                    int leftBar = App.Locator.EditVideoVM.VideoThumbPosition[App.Locator.EditVideoVM.Mp4FileList[a].FullPath][0];
+                    double totalSeconds = (rightBar - leftBar) / App.Locator.EditVideoVM.Dial_Cell_S;
 
                     string command = $" -f lavfi -i anullsrc=r=44100:cl=stereo -t {totalSeconds} \"{path}\"";
                     tokenSource = new CancellationTokenSource();
@@ -480,7 +480,7 @@ namespace VideoEditor.ViewModel
                 {
                     OtherFormatsVideoTranscoding();//其他格式 视频转码
                     JoinProgress(10);
-                    AddBlackJeanToTheVideo();
+                    AddBlackFramesToTheVideo();
                         JoinProgress(15);
                     var paths = TemporaryComplexVideo.Select(InputPath).ToArray();
                         if (ComplexSubtitle != null && ComplexSubtitle.Count > 0)
@@ -524,15 +524,15 @@ namespace VideoEditor.ViewModel
                 {
                     for (int i = 0; i < newfile.Count; i++)
                     {
-                        string str = Guid.NewGuid().ToString() + ".mp4";
-                        string frameArgs = $" -i \"{TempFolder + "\\WMTemp\\" + vidName}\" -i \"{newfile[i]}\" -c copy -y \"{TempFolder + "\\WMTemp\\" + str}\"";
+                        string nextName = Guid.NewGuid().ToString() + ".mp4";
+                        string frameArgs = $" -i \"{TempFolder + "\\WMTemp\\" + vidName}\" -i \"{newfile[i]}\" -c copy -y \"{TempFolder + "\\WMTemp\\" + nextName}\"";
                         tokenSource = new CancellationTokenSource();
                         new CmdHelper(frameArgs, (TimeSpan time) => {
 #if DEBUG
                             Trace.WriteLine(time);
 #endif
                         }, tokenSource);
-                        vidName = str;
+                        vidName = nextName;
                     }
                     JoinProgress(60);
 
@@ -546,19 +546,19 @@ namespace VideoEditor.ViewModel
                         {
                             res = resultName;
                         }
-                        int videoLeft = App.Locator.EditVideoVM.AudioThumbPosition[ComplexAudio[i].FullPath][0];
-                        videoLeft = (int)((videoLeft / App.Locator.EditVideoVM.Dial_Cell_S) * 1000);
+                        int audioLeft = App.Locator.EditVideoVM.AudioThumbPosition[ComplexAudio[i].FullPath][0];
+                        audioLeft = (int)((audioLeft / App.Locator.EditVideoVM.Dial_Cell_S) * 1000);
 
-                        string audioStr = $"-y -i \"{TempFolder}\\WMTemp\\{vidName}\" -i \"{ComplexAudio[i].FullPath}\" -filter_complex \"[1]adelay = { videoLeft }| { videoLeft } =[s1]; [0][s1]amix\" -c:v copy \"{ TempFolder }\\WMTemp\\{ res }\"";
+                        string audioStr = $"-y -i \"{TempFolder}\\WMTemp\\{vidName}\" -i \"{ComplexAudio[i].FullPath}\" -filter_complex \"[1]adelay = { audioLeft }| { audioLeft } =[s1]; [0][s1]amix\" -c:v copy \"{ TempFolder }\\WMTemp\\{ res }\"";
                         tokenSource = new CancellationTokenSource();
                         new CmdHelper(audioStr, (TimeSpan time) => {
 #if DEBUG
                             Trace.WriteLine(time);
 #endif
                         }, tokenSource);
-                        string str2 = vidName;
+                        string previousName = vidName;
                         vidName = res;
-                        res = str2;
+                        res = previousName;
                     }
                     JoinProgress(80);
 
@@ -644,7 +644,7 @@ namespace VideoEditor.ViewModel
         /// <summary>
         /// 给视频添加黑帧
         /// </summary>
-        void AddBlackJeanToTheVideo()
+        void AddBlackFramesToTheVideo()
         {
             for (int i = 0; i < ComplexVideo.Count - 1; i++)
             {
@@ -652,11 +652,11 @@ namespace VideoEditor.ViewModel
                 string frameSetPath = TempFolder + "\\WMTemp\\" + frameName;
 
 
-                int leftBarOne = App.Locator.EditVideoVM.VideoThumbPosition[ComplexVideo[i].FullPath][1];
-                int rightBarTwo = App.Locator.EditVideoVM.VideoThumbPosition[ComplexVideo[i + 1].FullPath][0];
+                int rightBarOne = App.Locator.EditVideoVM.VideoThumbPosition[ComplexVideo[i].FullPath][1];
+                int leftBarTwo = App.Locator.EditVideoVM.VideoThumbPosition[ComplexVideo[i + 1].FullPath][0];
 
 
-                double frameTotalSeconds = (rightBarTwo - leftBarOne) / App.Locator.EditVideoVM.Dial_Cell_S;
+                double frameTotalSeconds = (leftBarTwo - rightBarOne) / App.Locator.EditVideoVM.Dial_Cell_S;
 
 
                 string frameStr = $" -i \"{ComplexVideo[i].FullPath}\" -vf tpad=stop_mode=add:stop_duration={frameTotalSeconds} -ss 0 -t 480 \"{frameSetPath}\"";
@@ -678,39 +678,39 @@ namespace VideoEditor.ViewModel
 
         void VideoSort()
         {
-            List<string> differences = new List<string>();
-            List<int> list = new List<int>();//声明一个泛型集合l 存放每个视频的left距离
+            List<string> paths = new List<string>();
+            List<int> lefts = new List<int>();//声明一个泛型集合 存放每个视频的left距离
             for (int a = 0; a < ComplexVideo.Count; a++)
             {
-                differences.Add(ComplexVideo[a].FullPath);
-                list.Add(App.Locator.EditVideoVM.VideoThumbPosition[ComplexVideo[a].FullPath][0]);
+                paths.Add(ComplexVideo[a].FullPath);
+                lefts.Add(App.Locator.EditVideoVM.VideoThumbPosition[ComplexVideo[a].FullPath][0]);
             }
 
             //对left距离数组进行排序
-            for (int a = 0; a < list.Count; a++)
+            for (int a = 0; a < lefts.Count; a++)
             {
-                for (int j = 0; j < list.Count - 1; j++)
+                for (int j = 0; j < lefts.Count - 1; j++)
                 {
-                    if (list[j] > list[j + 1])
+                    if (lefts[j] > lefts[j + 1])
                     {
-                        list[j] += list[j + 1];
-                        list[j + 1] = list[j] - list[j + 1];
-                        list[j] = list[j] - list[j + 1];
-                        var str = differences[j];
-                        differences[j] = differences[j + 1];
-                        differences[j + 1] = str;
+                        lefts[j] += lefts[j + 1];
+                        lefts[j + 1] = lefts[j] - lefts[j + 1];
+                        lefts[j] = lefts[j] - lefts[j + 1];
+                        var path = paths[j];
+                        paths[j] = paths[j + 1];
+                        paths[j + 1] = path;
                     }
                 }
             }
-            List<JoinFileInfoModel> c = new List<JoinFileInfoModel>();
-            c.AddRange(ComplexVideo);
+            List<JoinFileInfoModel> unsorted = new List<JoinFileInfoModel>();
+            unsorted.AddRange(ComplexVideo);
             for (int a = 0; a < ComplexVideo.Count; a++)
             {
-                for (int i = 0; i < c.Count; i++)
+                for (int i = 0; i < unsorted.Count; i++)
                 {
-                    if (differences[a] == c[i].FullPath)
+                    if (paths[a] == unsorted[i].FullPath)
                     {
-                        ComplexVideo[a] = c[i];
+                        ComplexVideo[a] = unsorted[i];
                         break;
                     }
                 }
@@ -722,19 +722,19 @@ namespace VideoEditor.ViewModel
         /// <param name="mediaAnalysis"></param>
         public string GenerateSubtitleFile(IMediaAnalysis mediaAnalysis, string path)
         {
-            var fontpath = Path.Combine(TempFolder + "\\WMTemp", assName);
-            ComplexSubtitleWriter(fontpath, mediaAnalysis);
-            string str7 = Guid.NewGuid().ToString() + ".mp4";
+            var assPath = Path.Combine(TempFolder + "\\WMTemp", assName);
+            ComplexSubtitleWriter(assPath, mediaAnalysis);
+            string outputName = Guid.NewGuid().ToString() + ".mp4";
 
-            string str1 = " -i \"" + path + "\" -vf subtitles=\"'" + fontpath.Replace("\\", "\\\\").Replace(":", "\\:") + "'\" \"" + TempFolder + "\\WMTemp\\" + str7 + "\"";
+            string args = " -i \"" + path + "\" -vf subtitles=\"'" + assPath.Replace("\\", "\\\\").Replace(":", "\\:") + "'\" \"" + TempFolder + "\\WMTemp\\" + outputName + "\"";
 
             tokenSource = new CancellationTokenSource();
-            new CmdHelper(str1, (TimeSpan time) => {
+            new CmdHelper(args, (TimeSpan time) => {
 #if DEBUG
                 Trace.WriteLine(time);
 #endif
             }, tokenSource);
-            return str7;
+            return outputName;
         }
 
         /// <summary>

@@ -101,12 +101,12 @@ namespace VideoEditor.ViewModel
         public RelayCommand SelectedFolderCommand => new RelayCommand(SelectedFolderCommandExcuted);
         private void SelectedFolderCommandExcuted()
         {
-            CommonOpenFileDialog o = new CommonOpenFileDialog();
-            o.IsFolderPicker = true;
-            if (o.ShowDialog() == CommonFileDialogResult.Ok)
+            CommonOpenFileDialog dialog = new CommonOpenFileDialog();
+            dialog.IsFolderPicker = true;
+            if (dialog.ShowDialog() == CommonFileDialogResult.Ok)
             {
-                FolderName = o.FileName;
-                ValueBase.BaseFolder = o.FileName;
+                FolderName = dialog.FileName;
+                ValueBase.BaseFolder = dialog.FileName;
             }
         }
         private string outPath = string.Empty;
@@ -124,13 +124,13 @@ namespace VideoEditor.ViewModel
             if (File.Exists(outPath))
             {
                 FileCoverRemindOpen = true;
-                var b = new FileCoverRemind();
-                b.MyFileCoverName = FileName;
-                b.Width = Application.Current.MainWindow.ActualWidth;
-                b.Height = Application.Current.MainWindow.ActualHeight;
-                b.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                b.Owner = Application.Current.MainWindow;
-                var result = b.ShowDialog();
+                var remind = new FileCoverRemind();
+                remind.MyFileCoverName = FileName;
+                remind.Width = Application.Current.MainWindow.ActualWidth;
+                remind.Height = Application.Current.MainWindow.ActualHeight;
+                remind.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                remind.Owner = Application.Current.MainWindow;
+                var result = remind.ShowDialog();
                 if (result == true)
                 {
                     File.Delete(outPath);

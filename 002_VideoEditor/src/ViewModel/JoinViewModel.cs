@@ -800,18 +800,18 @@ namespace VideoEditor.ViewModel
                 }
                 for (int i = 0; i < pFiles.Count(); i++)
                 {
-                    var m = new FileInfo(pFiles[i]);
+                    var info = new FileInfo(pFiles[i]);
 
-                    if (m.Extension.ToLower().Contains("mp4"))
+                    if (info.Extension.ToLower().Contains("mp4"))
                     {
                         IMediaAnalysis fileAnalyse = null;
                         ImageSource pImageSource = null;
                         try
                         {
-                            fileAnalyse = FFProbe.Analyse(m.FullName);
+                            fileAnalyse = FFProbe.Analyse(info.FullName);
                             if (fileAnalyse != null)
                             {
-                                pImageSource = BitmapHelper.ChangeBitmapToImageSource(BitmapHelper.Snapshot(m.FullName, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1L)));
+                                pImageSource = BitmapHelper.ChangeBitmapToImageSource(BitmapHelper.Snapshot(info.FullName, new System.Drawing.Size(85, 48), TimeSpan.FromTicks(1L)));
                             }
                         }
                         catch (Exception)
@@ -822,11 +822,11 @@ namespace VideoEditor.ViewModel
                         Mp4FileList.Add(new JoinFileInfoModel()
                         {
                             Id = i,
-                            Name = m.Name,
-                            Path = m.DirectoryName,
-                            FullPath = m.FullName,
+                            Name = info.Name,
+                            Path = info.DirectoryName,
+                            FullPath = info.FullName,
                             FirstFrame = pImageSource,
-                            FileSize = m.Length,
+                            FileSize = info.Length,
                             TotalTime = fileAnalyse.Duration
                         });
                         TotalTime += fileAnalyse.Duration;

@@ -529,9 +529,9 @@ namespace VideoEditor.ViewModel
                     {
                         // Unlike AddFileCmdExcuted, this path has no duration check for
                         // non-members and does not wait for VideoMediaElement to be assigned.
-                        var flag = await VideoMediaElement.Open(new Uri(fileinfo.FullName));
-                        ShowAddVideo = !flag;
-                        if (!flag)
+                        var opened = await VideoMediaElement.Open(new Uri(fileinfo.FullName));
+                        ShowAddVideo = !opened;
+                        if (!opened)
                         {
                             // Setting true and then false raises two change notifications. A
                             // binding can react to a failed open even though the stored value ends
@@ -584,11 +584,11 @@ namespace VideoEditor.ViewModel
                 await Task.Delay(50);
             }
 
-            var flag = await VideoMediaElement.Open(new Uri(FileFullName));
+            var opened = await VideoMediaElement.Open(new Uri(FileFullName));
             // On a successful open the drop area is hidden. On failure it stays visible and
             // IsAddTitle is pulsed, the same as in the drop path.
-            ShowAddVideo = !flag;
-            if (!flag)
+            ShowAddVideo = !opened;
+            if (!opened)
             {
                 IsAddTitle = true;
                 IsAddTitle = false;

@@ -234,8 +234,8 @@ namespace VideoEditor.ViewModel
                 if (!App.Locator.Main.IsVIP)
                 {
                     WindowsMediaPlayer player = new WindowsMediaPlayer();
-                    var tt = player.newMedia(FileFullName);
-                    var time = TimeSpan.FromSeconds(tt.duration);
+                    var media = player.newMedia(FileFullName);
+                    var time = TimeSpan.FromSeconds(media.duration);
                     if (time > new TimeSpan(0, 9, 59))
                     {
                         player.close();

@@ -435,20 +435,20 @@ namespace VideoEditor.Views
             Button CurrentBTN = (Button)sender;
             CurrentBTN.ReleaseMouseCapture();
             VideoIsResize = false;
-            List<int> tt = App.Locator.EditVideoVM.VideoThumbPosition[CurrentBTN.Tag.ToString()];
+            List<int> position = App.Locator.EditVideoVM.VideoThumbPosition[CurrentBTN.Tag.ToString()];
             App.Locator.EditVideoVM.VideoThumbPosition.Remove(CurrentBTN.Tag.ToString());
             foreach (KeyValuePair<string, List<int>> item in App.Locator.EditVideoVM.VideoThumbPosition) {
-                if ((item.Value[0] <= tt[0] && item.Value[1] > tt[0]) ||   //起点包含
-                            (item.Value[0] < tt[1] && item.Value[1] >= tt[1]) || //终点包含
-                                (item.Value[0] >= tt[0] && item.Value[1] <= tt[1]) ||  //区间包含
-                                    (item.Value[0] >= tt[0] && item.Value[1] <= tt[1])  //等于
+                if ((item.Value[0] <= position[0] && item.Value[1] > position[0]) ||   //起点包含
+                            (item.Value[0] < position[1] && item.Value[1] >= position[1]) || //终点包含
+                                (item.Value[0] >= position[0] && item.Value[1] <= position[1]) ||  //区间包含
+                                    (item.Value[0] >= position[0] && item.Value[1] <= position[1])  //等于
                     ) {
                     CurrentBTN.Margin = new Thickness(item.Value[1], 0, 0, 0);
-                    tt[0] = item.Value[1];
-                    tt[1] = tt[0] + (int)CurrentBTN.ActualWidth;
+                    position[0] = item.Value[1];
+                    position[1] = position[0] + (int)CurrentBTN.ActualWidth;
                 }
             }
-            App.Locator.EditVideoVM.VideoThumbPosition.Add(CurrentBTN.Tag.ToString(), tt);
+            App.Locator.EditVideoVM.VideoThumbPosition.Add(CurrentBTN.Tag.ToString(), position);
             //默认全部都不选择
             foreach (Button item in VideoPanelItemList) {
                 item.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FFFFFF"));
@@ -869,40 +869,40 @@ namespace VideoEditor.Views
             CurrentBTN.ReleaseMouseCapture();
             AudioIsResize = false;
             //计算出当前的高度所占的行数
-            List<int> tt = App.Locator.EditVideoVM.AudioThumbPosition[CurrentBTN.Content.ToString()];
+            List<int> position = App.Locator.EditVideoVM.AudioThumbPosition[CurrentBTN.Content.ToString()];
             int k = (int)AudioListPanel.ActualHeight / 90;
             //高度进行归位
             for (int i = 1; i <= k; i++) {
-                if (tt[2] <= 45 + (i - 1) * 90) {
-                    CurrentBTN.Margin = new Thickness(tt[0], 90 * (i - 1), 0, 0);
+                if (position[2] <= 45 + (i - 1) * 90) {
+                    CurrentBTN.Margin = new Thickness(position[0], 90 * (i - 1), 0, 0);
                     //保存高度坐标
-                    tt[2] = 90 * (i - 1);
+                    position[2] = 90 * (i - 1);
                     break;
                 }
-                else if (tt[2] > 45 + (i - 1) * 90 && tt[2] < 90 * i) {
-                    CurrentBTN.Margin = new Thickness(tt[0], 90 * i, 0, 0);
+                else if (position[2] > 45 + (i - 1) * 90 && position[2] < 90 * i) {
+                    CurrentBTN.Margin = new Thickness(position[0], 90 * i, 0, 0);
                     //保存高度坐标
-                    tt[2] = 90 * i;
+                    position[2] = 90 * i;
                     break;
                 }
             }
-            var height = tt[2];
+            var height = position[2];
             App.Locator.EditVideoVM.AudioThumbPosition.Remove(CurrentBTN.Content.ToString());
             foreach (KeyValuePair<string, List<int>> item in App.Locator.EditVideoVM.AudioThumbPosition) {
-                if ((item.Value[0] <= tt[0] && item.Value[1] > tt[0]) ||   //起点包含
-                           (item.Value[0] < tt[1] && item.Value[1] >= tt[1]) || //终点包含
-                               (item.Value[0] >= tt[0] && item.Value[1] <= tt[1]) ||  //区间包含
-                                   (item.Value[0] >= tt[0] && item.Value[1] <= tt[1])    //等于
+                if ((item.Value[0] <= position[0] && item.Value[1] > position[0]) ||   //起点包含
+                           (item.Value[0] < position[1] && item.Value[1] >= position[1]) || //终点包含
+                               (item.Value[0] >= position[0] && item.Value[1] <= position[1]) ||  //区间包含
+                                   (item.Value[0] >= position[0] && item.Value[1] <= position[1])    //等于
                     ) {
                     if ((height / 90) == (item.Value[2] / 90)) {
                         CurrentBTN.Margin = new Thickness(item.Value[1], height, 0, 0);
-                        tt[0] = item.Value[1];
-                        tt[1] = tt[0] + (int)CurrentBTN.ActualWidth;
-                        tt[2] = height;
+                        position[0] = item.Value[1];
+                        position[1] = position[0] + (int)CurrentBTN.ActualWidth;
+                        position[2] = height;
                     }
                 }
             }
-            App.Locator.EditVideoVM.AudioThumbPosition.Add(CurrentBTN.Content.ToString(), tt);
+            App.Locator.EditVideoVM.AudioThumbPosition.Add(CurrentBTN.Content.ToString(), position);
             //默认全部都不选择
             foreach (Button item in VideoPanelItemList) {
                 item.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FFFFFF"));
