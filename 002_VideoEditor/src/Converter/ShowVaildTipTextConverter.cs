@@ -18,18 +18,12 @@ namespace VideoEditor.Converter
         {
             if (values != null && values.Length == 3)
             {
-                object tooFast =values[0];
-                object damage = values[1];
-                object code = values[2];
-                if (tooFast is bool)
+                if (values[0] is bool isTooFast)
                 {
-                    bool isTooFast = (bool)tooFast;
-                    if (damage is bool)
+                    if (values[1] is bool isDamage)
                     {
-                        bool isDamage = (bool)damage;
-                        if (code is int)
+                        if (values[2] is int errCode)
                         {
-                            int errCode=(int)code;
                             // When the first flag is true, the damaged-image text is returned
                             // whatever the code is.
                             if (isTooFast)

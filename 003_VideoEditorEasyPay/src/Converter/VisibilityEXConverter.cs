@@ -12,9 +12,8 @@ namespace VideoEditor.EasyPay.Converter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (value is bool)
+            if (value is bool visible)
             {
-                var visible = (bool)value;
                 // A parameter of "True" inverts the result; text that is not a boolean makes
                 // bool.Parse throw.
                 if (parameter != null && bool.Parse(parameter.ToString())) { visible = !visible; }

@@ -164,16 +164,16 @@ namespace VideoEditor.EasyPay.Helper.Microsoft
                     _value = "Succeeded";
                     break;
                 case StorePurchaseStatus.AlreadyPurchased:
-                    _value = ("AlreadyPurchased");
+                    _value = "AlreadyPurchased";
                     break;
                 case StorePurchaseStatus.NotPurchased:
-                    _value = ("NotPurchased");
+                    _value = "NotPurchased";
                     break;
                 case StorePurchaseStatus.NetworkError:
-                    _value = ("NetworkError");
+                    _value = "NetworkError";
                     break;
                 case StorePurchaseStatus.ServerError:
-                    _value = ("ServerError");
+                    _value = "ServerError";
                     break;
                 default:
                     throw new InvalidOperationException();
