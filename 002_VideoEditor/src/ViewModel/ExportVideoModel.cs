@@ -152,14 +152,14 @@ namespace VideoEditor.ViewModel
             }
         }
 
-        private ImageSource _message;
+        private ImageSource _firstFrame;
         /// <summary>
         /// 合并之前的首桢
         /// </summary>
-        public ImageSource Message
+        public ImageSource FirstFrame
         {
-            get => _message;
-            set => Set(ref _message, value);
+            get => _firstFrame;
+            set => Set(ref _firstFrame, value);
         }
 
         private string _result = string.Empty;
@@ -355,14 +355,14 @@ namespace VideoEditor.ViewModel
             {
                 SavePath = JoinList[0].Path;
                 SaveName = DateTime.Now.ToString("yyyyMMddHHmmss");
-                Message = JoinList[0].FirstFrame;
+                FirstFrame = JoinList[0].FirstFrame;
             }
 
             if (ComplexExport && ComplexVideo != null && ComplexVideo.Count > 0)
             {
                 SavePath = ComplexVideo[0].Path;
                 SaveName = DateTime.Now.ToString("yyyyMMddHHmmss");
-                Message = ComplexVideo[0].FirstFrame;
+                FirstFrame = ComplexVideo[0].FirstFrame;
             }
 
         }
