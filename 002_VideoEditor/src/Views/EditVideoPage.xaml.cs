@@ -555,23 +555,23 @@ namespace VideoEditor.Views
         private void tMouseLeftButtonDown(object sender, MouseButtonEventArgs s)
         {
             App.Locator.EditVideoVM.PauseVideoCmd.Execute(null);
-            TextBlock CurrentBTN = (TextBlock)sender;
+            TextBlock CurrentText = (TextBlock)sender;
             pos = s.GetPosition(VideoListPanel);
             VideoLevel = (App.Locator.EditVideoVM.MyMediaElement.NaturalVideoHeight / (double)App.Locator.EditVideoVM.MyMediaElement.ActualHeight);
-            CurrentBTN.CaptureMouse();
+            CurrentText.CaptureMouse();
             ShaderSubDraging = true;
         }
 
         private void tMouseLeftButtonUp(object sender, MouseButtonEventArgs s)
         {
-            TextBlock CurrentBTN = (TextBlock)sender;
-            CurrentBTN.ReleaseMouseCapture();
+            TextBlock CurrentText = (TextBlock)sender;
+            CurrentText.ReleaseMouseCapture();
             ShaderSubDraging = false;
             //记录坐标
             foreach (SubtitleModel item in App.Locator.EditVideoVM.SubtitleModels) {
-                if (Equals(item.Index.ToString(), CurrentBTN.Tag)) {
-                    item.ASSMarginL = ((Canvas.GetLeft(CurrentBTN))) - (MediaGrid.ActualWidth - MediaGrid.ActualHeight * VideoScale) / 2;
-                    item.ASSMarginV = (Canvas.GetTop(CurrentBTN));
+                if (Equals(item.Index.ToString(), CurrentText.Tag)) {
+                    item.ASSMarginL = ((Canvas.GetLeft(CurrentText))) - (MediaGrid.ActualWidth - MediaGrid.ActualHeight * VideoScale) / 2;
+                    item.ASSMarginV = (Canvas.GetTop(CurrentText));
                     item.VideoLevel = VideoLevel;
                 }
             }
@@ -579,12 +579,12 @@ namespace VideoEditor.Views
         private void tMouseMove(object sender, MouseEventArgs s)
         {
             if (s.LeftButton == MouseButtonState.Pressed && ShaderSubDraging) {
-                TextBlock CurrentBTN = (TextBlock)sender;
+                TextBlock CurrentText = (TextBlock)sender;
                 double StackPanelXmv = s.GetPosition(MediaSubCanvas).X;
                 double StackPanelYmv = s.GetPosition(MediaSubCanvas).Y;
-                if (StackPanelXmv >= (MediaGrid.ActualWidth - MediaGrid.ActualHeight * VideoScale) / 2 && StackPanelYmv >= 0 && StackPanelXmv < (MediaGrid.ActualWidth + MediaGrid.ActualHeight * VideoScale) / 2 - CurrentBTN.ActualWidth && StackPanelYmv < MediaGrid.ActualHeight - CurrentBTN.ActualHeight) {
-                    Canvas.SetLeft(CurrentBTN, StackPanelXmv);
-                    Canvas.SetTop(CurrentBTN, StackPanelYmv);
+                if (StackPanelXmv >= (MediaGrid.ActualWidth - MediaGrid.ActualHeight * VideoScale) / 2 && StackPanelYmv >= 0 && StackPanelXmv < (MediaGrid.ActualWidth + MediaGrid.ActualHeight * VideoScale) / 2 - CurrentText.ActualWidth && StackPanelYmv < MediaGrid.ActualHeight - CurrentText.ActualHeight) {
+                    Canvas.SetLeft(CurrentText, StackPanelXmv);
+                    Canvas.SetTop(CurrentText, StackPanelYmv);
                 }
             }
         }
